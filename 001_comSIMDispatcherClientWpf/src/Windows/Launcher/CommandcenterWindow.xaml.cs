@@ -1,0 +1,69 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using com.SIMDispatcher.Client.Wpf.ViewModels.Launcher;
+using com.SIMDispatcher.Shared.Services;
+
+namespace com.SIMDispatcher.Client.Wpf.Windows.Launcher;
+
+/// <summary>
+/// Represents the commandcenter window.
+/// </summary>
+public partial class CommandcenterWindow : Window
+{
+  private readonly CommandcenterViewModel viewModel;
+
+  /// <summary>
+  /// Represents the commandcenter window.
+  /// </summary>
+  public CommandcenterWindow(CommandcenterViewModel viewModel, LogonService logonService)
+  {
+    DataContext = this.viewModel = viewModel;
+
+    // The window closes itself once a new session is requested through the logon service.
+    logonService.RequestedNewSession += LogonService_RequestedNewSession;
+
+    InitializeComponent();
+  }
+
+  private void LogonService_RequestedNewSession(object sender, EventArgs e)
+  {
+    // The subscription is never removed, so the service keeps a reference to this window after it
+    // closes.
+    Close();
+  }
+
+
+  #region Actions
+
+  /// <summary>
+  /// Sets options on the window
+  /// </summary>
+  /// <param name="commandcenterId">The id of the commandcenter</param>
+  public void SetOptions(int commandcenterId)
+  {
+    viewModel.CommandcenterId = commandcenterId;
+  }
+
+  #endregion
+
+
+  #region Events
+
+  private void ButtonNewSession_OnClick(object sender, RoutedEventArgs e)
+  {
+    if (Resources["NewSessionPopup"] is not Popup popup)
+      return;
+
+    popup.PlacementTarget = sender as UIElement;
+    // Each click toggles the popup, anchored to the clicked button.
+    popup.IsOpen = !popup.IsOpen;
+    
+    // The current commandcenter id is copied into the create-session view on every click, so it
+    // follows later SetOptions calls.
+    viewModel.CreateSessionView.CommandcenterId = viewModel.CommandcenterId;
+  }
+
+  #endregion
+}

@@ -1,0 +1,34 @@
+namespace GARVAZA.Shared.Models
+{
+    public class RestResult
+    {
+        public bool Successful { get; set; }
+
+        public string HttpStatusCode { get; set; }
+
+        public object? Result { get; set; }
+
+        public object? ErrorContent { get; set; }
+
+        /// <summary>
+        /// Failure form; Result stays null.
+        /// </summary>
+        public RestResult(bool successful, string httpStatusCode, object errorContent)
+        {
+            Successful = successful;
+            HttpStatusCode = httpStatusCode;
+            ErrorContent = errorContent;
+        }
+
+        /// <summary>
+        /// Success form; Successful is always true and ErrorContent stays null.
+        /// </summary>
+        public RestResult(object? result, string httpStatusCode)
+        {
+            Result = result;
+            Successful = true;
+            HttpStatusCode = httpStatusCode;
+        }
+
+    }
+}
