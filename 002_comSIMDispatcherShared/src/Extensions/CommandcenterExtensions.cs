@@ -1,5 +1,4 @@
 using com.SIMDispatcher.Shared.Models;
-using com.SIMDispatcher.Shared.Enums;
 
 namespace com.SIMDispatcher.Shared.Extensions;
 

@@ -3,8 +3,6 @@ using ReactiveUI;
 
 using System.Collections.ObjectModel;
 
-using static com.SIMDispatcher.Shared.Extensions.LogbookExtensions;
-using com.SIMDispatcher.Shared.ApiClient;
 using com.SIMDispatcher.Shared.Extensions;
 
 using RestSharp;

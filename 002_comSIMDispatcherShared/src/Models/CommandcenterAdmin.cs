@@ -1,8 +1,6 @@
 using ReactiveUI.Fody.Helpers;
 using ReactiveUI;
 
-using static com.SIMDispatcher.Shared.Extensions.LogbookExtensions;
-using com.SIMDispatcher.Shared.ApiClient;
 using com.SIMDispatcher.Shared.Extensions;
 
 using RestSharp;

@@ -41,7 +41,8 @@ public class LogonService : IDisposable
     {
         SentrySdk.Init(e =>
         {
-            e.Dsn = "<SENTRY_DSN>";
+            // Disabled unless a DSN is given through the SENTRY_DSN environment variable.
+            e.Dsn = Environment.GetEnvironmentVariable("SENTRY_DSN") ?? "";
             e.Debug = false;
             e.AutoSessionTracking = true;
             e.IsGlobalModeEnabled = true;
@@ -334,8 +335,7 @@ public class LogonService : IDisposable
             {
                 // These errors cannot be cured by retrying, so the stored credentials are cleared
                 // and the timer stops trying.
-                case Errorcode.AccessTokenAccountDisabled:
-                case Errorcode.AccessTokenAccountNotFound:
+                case Errorcode.UserNotExisting:
                 case Errorcode.AccountLocked:
                 case Errorcode.ClientVersionOutdated:
                     await ResetLoginAsync();

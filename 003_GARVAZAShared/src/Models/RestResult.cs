@@ -8,12 +8,12 @@ namespace GARVAZA.Shared.Models
 
         public object? Result { get; set; }
 
-        public object? ErrorContent { get; set; }
+        public string? ErrorContent { get; set; }
 
         /// <summary>
         /// Failure form; Result stays null.
         /// </summary>
-        public RestResult(bool successful, string httpStatusCode, object errorContent)
+        public RestResult(bool successful, string httpStatusCode, string? errorContent)
         {
             Successful = successful;
             HttpStatusCode = httpStatusCode;
