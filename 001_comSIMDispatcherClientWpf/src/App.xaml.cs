@@ -31,7 +31,8 @@ public partial class App : Application
         DispatcherUnhandledException += App_DispatcherUnhandledException;
         SentrySdk.Init(options =>
         {
-            options.Dsn = "<sentry-dsn>";
+            // Disabled unless a DSN is given through the SENTRY_DSN environment variable.
+            options.Dsn = Environment.GetEnvironmentVariable("SENTRY_DSN") ?? "";
             options.Debug = false;
             options.TracesSampleRate = 1.0;
         });

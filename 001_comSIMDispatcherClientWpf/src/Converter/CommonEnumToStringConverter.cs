@@ -73,21 +73,21 @@ public class CommonEnumToStringConverter : IValueConverter {
 		else if (value is LocationAccuracy) {
 			// NONE deliberately maps to an empty label, the same as an unknown value.
 			return ((LocationAccuracy)(value)) switch {
-				LocationAccuracy.NONE => $"",
-				LocationAccuracy.DISTRICT => $"{Loc.CE_LOCATIONACCURACY_DISTRICT}",
-				LocationAccuracy.STREET => $"{Loc.CE_LOCATIONACCURACY_STREET}",
-				LocationAccuracy.HOUSENUMBER => $"{Loc.CE_LOCATIONACCURACY_HOUSENUMBER}",
-				LocationAccuracy.OBJECT => $"{Loc.CE_LOCATIONACCURACY_OBJECT}",
+				LocationAccuracy.NotSet => $"",
+				LocationAccuracy.District => $"{Loc.CE_LOCATIONACCURACY_DISTRICT}",
+				LocationAccuracy.Street => $"{Loc.CE_LOCATIONACCURACY_STREET}",
+				LocationAccuracy.Housenumber => $"{Loc.CE_LOCATIONACCURACY_HOUSENUMBER}",
+				LocationAccuracy.Object => $"{Loc.CE_LOCATIONACCURACY_OBJECT}",
 				_ => $"",
 			};
 		}
 		else if (value is UserReportReason) {
 			return ((UserReportReason)value) switch {
-				UserReportReason.Spam => "Spam / Trolling",
-				UserReportReason.Scam => "Betrügerische Handlungen/Werbung",
-				UserReportReason.HateSpeech => "Illegale Aktivitäten",
-				UserReportReason.Harassment => "Drohungen",
-				UserReportReason.Abuse => "Beleidigung",
+				UserReportReason.SpamTrolling => "Spam / Trolling",
+				UserReportReason.AdvertisingFraud => "Betrügerische Handlungen/Werbung",
+				UserReportReason.IllegalActivities => "Illegale Aktivitäten",
+				UserReportReason.Menace => "Drohungen",
+				UserReportReason.Offense => "Beleidigung",
 				UserReportReason.Other => "Anderes",
 				_ => "",
 			};
@@ -102,13 +102,13 @@ public class CommonEnumToStringConverter : IValueConverter {
 				UnitDutyOptions.AlwaysOnDuty => $"{Loc.CE_UNITDUTYOPTIONS_ALWAYSONDUTY}",
 				UnitDutyOptions.DuringNight => $"{Loc.CE_UNITDUTYOPTIONS_DURINGNIGHT}",
 				UnitDutyOptions.DuringDay => $"{Loc.CE_UNITDUTYOPTIONS_DURINGDAY}",
-				UnitDutyOptions.InTimeWindows => $"{Loc.CE_UNITDUTYOPTIONS_ONLYONPERIODS}",
+				UnitDutyOptions.OnlyOnPeriods => $"{Loc.CE_UNITDUTYOPTIONS_ONLYONPERIODS}",
 				_ => $"",
 			};
 		}
 		else if (value is UnitDoctorOption) {
 			return ((UnitDoctorOption)(value)) switch {
-				UnitDoctorOption.AtPoi => $"{Loc.CE_UNITDOCTOROPTIONS_PICKUPATPOI}",
+				UnitDoctorOption.PickUpAtPoi => $"{Loc.CE_UNITDOCTOROPTIONS_PICKUPATPOI}",
 				UnitDoctorOption.NoDoctor => $"{Loc.CE_UNITDOCTOROPTIONS_NODOCTOR}",
 				UnitDoctorOption.HasDoctor => $"{Loc.CE_UNITDOCTOROPTIONS_HASDOCTOR}",
 				_ => $"",
@@ -116,18 +116,18 @@ public class CommonEnumToStringConverter : IValueConverter {
 		}
 		else if (value is UnitDispatchOption) {
 			return ((UnitDispatchOption)(value)) switch {
-				UnitDispatchOption.MaxDistanceToPlaceOfUse => $"{Loc.CE_UNITDISPATCHOPTIONS_MAXDISTANCE}",
+				UnitDispatchOption.MaxDistance => $"{Loc.CE_UNITDISPATCHOPTIONS_MAXDISTANCE}",
 				UnitDispatchOption.Exclude => $"{Loc.CE_UNITDISPATCHOPTIONS_EXCLUDE}",
-				UnitDispatchOption.MinDistanceToPlaceOfUse => $"{Loc.CE_UNITDISPATCHOPTIONS_MINDISTANCE}",
+				UnitDispatchOption.MinDistance => $"{Loc.CE_UNITDISPATCHOPTIONS_MINDISTANCE}",
 				UnitDispatchOption.Normal => $"{Loc.CE_UNITDISPATCHOPTIONS_NORMAL}",
 				_ => $"",
 			};
 		}
 		else if (value is SessionAccess) {
 			return ((SessionAccess)(value)) switch {
-				SessionAccess.onlyMe => "keiner kann beitreten (nur ich)",
+				SessionAccess.Private => "keiner kann beitreten (nur ich)",
 				SessionAccess.Friends => "Freunde können beitreten",
-				SessionAccess.everyone => "jeder kann beitreten",
+				SessionAccess.Public => "jeder kann beitreten",
 				_ => "",
 			};
 		}
@@ -140,7 +140,7 @@ public class CommonEnumToStringConverter : IValueConverter {
 				MissionCategory.AmbulanceUrgent => $"{Loc.CE_MISSIONCATEGORY_AMBULANCEURGENT}",
 				MissionCategory.AmbulanceUrgentWithDoctor => $"{Loc.CE_MISSIONCATEGORY_AMBULANCEURGENTWITHDOCTOR}",
 				MissionCategory.FireAndRescue => $"{Loc.CE_MISSIONCATEGORY_FIREANDRESCUE}",
-				MissionCategory.ICUTransfer => $"{Loc.CE_MISSIONCATEGORY_ICUTRANSFER}",
+				MissionCategory.IcuTransfer => $"{Loc.CE_MISSIONCATEGORY_ICUTRANSFER}",
 				_ => "",
 			};
 		}
@@ -156,12 +156,12 @@ public class CommonEnumToStringConverter : IValueConverter {
 		else if (value is NotificationCateory) {
 			return ((NotificationCateory)value) switch {
 				NotificationCateory.StatusChange => $"{Loc.CE_NOTIFICATIONCATEGORY_STATUSCHANGE}",
-				NotificationCateory.SpeakRequestUrgent => $"{Loc.CE_NOTIFICATIONCATEGORY_SPEAKREQUESTURGENT}",
-				NotificationCateory.SpeakRequest => $"{Loc.CE_NOTIFICATIONCATEGORY_SPEAKREQUEST}",
-				NotificationCateory.CCChanges => $"{Loc.CE_NOTIFICATIONCATEGORY_CCCHANGES}",
+				NotificationCateory.SpeakingRequestUrgent => $"{Loc.CE_NOTIFICATIONCATEGORY_SPEAKREQUESTURGENT}",
+				NotificationCateory.SpeakingRequest => $"{Loc.CE_NOTIFICATIONCATEGORY_SPEAKREQUEST}",
+				NotificationCateory.DispatcherChanges => $"{Loc.CE_NOTIFICATIONCATEGORY_CCCHANGES}",
 				NotificationCateory.FireAlertSystem => $"{Loc.CE_NOTIFICATIONCATEGORY_FIREALERTSYSTEM}",
 				NotificationCateory.PickupReminder => $"{Loc.CE_NOTIFICATIONCATEGORY_PICKUPREMINDER}",
-				NotificationCateory.ServerMessage => $"{Loc.CE_NOTIFICATIONCATEGORY_SERVERMESSAGE}",
+				NotificationCateory.Servermessage => $"{Loc.CE_NOTIFICATIONCATEGORY_SERVERMESSAGE}",
 				NotificationCateory.Task => $"{Loc.CE_NOTIFICATIONCATEGORY_TASK}",
 				NotificationCateory.Information => $"{Loc.CE_NOTIFICATIONCATEGORY_INFORMATION}",
 				_ => $"{value}",
@@ -171,7 +171,7 @@ public class CommonEnumToStringConverter : IValueConverter {
 			return ((FriendState)(value)) switch {
 				FriendState.Online => "online",
 				FriendState.Offline => "offline",
-				FriendState.InSession => "in einer Sitzung",
+				FriendState.Game => "in einer Sitzung",
 				_ => "",
 			};
 		}
@@ -194,36 +194,36 @@ public class CommonEnumToStringConverter : IValueConverter {
 				Country.Netherlands => $"{Loc.CE_COUNTRY_NETHERLANDS}",
 				Country.UnitedKingdom => $"{Loc.CE_COUNTRY_UNITEDKINGDOM}",
 				Country.France => $"Frankreich",
-				Country.UnitedStates => $"Vereinigte Staaten von Amerika",
+				Country.UnitedStatesOfAmerica => $"Vereinigte Staaten von Amerika",
 				_ => $"{value}",
 			};
 		}
 		else if (value is SessionState) {
 			return ((SessionState)(value)) switch {
-				SessionState.RSTWindowOpen => $"Leitstelle",
-				SessionState.Offered => $"Angefordert",
+				SessionState.LoadingCommandcenter => $"Leitstelle",
+				SessionState.Requested => $"Angefordert",
 				SessionState.Ready => $"Bereit",
-				SessionState.AlarmTemplate => $"Stichwörter",
-				SessionState.DutyDynamic => $"Einsatzauslastung",
-				SessionState.Configuration_PointOfInterests => $"Points of Interests",
-				SessionState.Configuration_DigitalRadioRadioGroup => $"Digitalfunkgruppen",
-				SessionState.Configuration_StatusPages => $"Statusseiten",
+				SessionState.LoadingKeywords => $"Stichwörter",
+				SessionState.LoadingMissionloads => $"Einsatzauslastung",
+				SessionState.LoadingPois => $"Points of Interests",
+				SessionState.LoadingRadiogroups => $"Digitalfunkgruppen",
+				SessionState.LoadingStatuspages => $"Statusseiten",
 				SessionState.Failed => $"Fehlgeschlagen",
-				SessionState.Configuration_UnitRessources => "Rettungsmittel",
+				SessionState.LoadingUnits => "Rettungsmittel",
 				_ => $"{value}",
 			};
 		}
 		else if (value is Language) {
 			return ((Language)(value)) switch {
-				Language.DE_AT => "Deutsch (Österreich)",
-				Language.DE_CH => "Deutsch (Schweiz)",
-				Language.DE_DE => "Deutsch (Deutschland)",
+				Language.de_AT => "Deutsch (Österreich)",
+				Language.de_CH => "Deutsch (Schweiz)",
+				Language.de_DE => "Deutsch (Deutschland)",
 				_ => $"{value}",
 			};
 		}
 		else if (value is MissionState) {
 			return ((MissionState)value) switch {
-				MissionState.New => "neu",
+				MissionState.Draft => "neu",
 				MissionState.Internal => "intern",
 				MissionState.InReview => "in Prüfung",
 				MissionState.Public => "öffentlich",
@@ -236,19 +236,19 @@ public class CommonEnumToStringConverter : IValueConverter {
 				UnitEquipment.SmallFastExtinguishing => $"{Loc.CE_UNITEQUIPMENT_SMALLFASTEXTINGUISHING}",
 				UnitEquipment.RailroadKit => $"{Loc.CE_UNITEQUIPMENT_RAILROADKIT}",
 				UnitEquipment.CutterSpreader => $"{Loc.CE_UNITEQUIPMENT_CUTTERSPREADER}",
-				UnitEquipment.WaterTankSmall => $"{Loc.CE_UNITEQUIPMENT_WATERTANKSMALL}",
-				UnitEquipment.WaterTankMedium => $"{Loc.CE_UNITEQUIPMENT_WATERTANKMEDIUM}",
-				UnitEquipment.Lightning => $"{Loc.CE_UNITEQUIPMENT_LIGHTNING}",
+				UnitEquipment.WatertankSmall => $"{Loc.CE_UNITEQUIPMENT_WATERTANKSMALL}",
+				UnitEquipment.WatertankMedium => $"{Loc.CE_UNITEQUIPMENT_WATERTANKMEDIUM}",
+				UnitEquipment.Lighting => $"{Loc.CE_UNITEQUIPMENT_LIGHTNING}",
 				UnitEquipment.Boat => $"{Loc.CE_UNITEQUIPMENT_BOAT}",
 				UnitEquipment.Ventilator => $"{Loc.CE_UNITEQUIPMENT_VENTILATOR}",
 				UnitEquipment.IceRescue => $"{Loc.CE_UNITEQUIPMENT_ICERESCUE}",
-				UnitEquipment.WaterPump => $"{Loc.CE_UNITEQUIPMENT_WATERPUMP}",
+				UnitEquipment.Waterpump => $"{Loc.CE_UNITEQUIPMENT_WATERPUMP}",
 				UnitEquipment.AerialLadderTruck => $"{Loc.CE_UNITEQUIPMENT_AERIALLADDERTRUCK}",
 				UnitEquipment.Chainsaw => $"{Loc.CE_UNITEQUIPMENT_CHAINSAW}",
 				UnitEquipment.OilDamage => $"{Loc.CE_UNITEQUIPMENT_OILDAMAGE}",
 				UnitEquipment.FoamExtinguishing => $"{Loc.CE_UNITEQUIPMENT_FOAMEXTINGUISHING}",
 				UnitEquipment.BasketStretcher => $"{Loc.CE_UNITEQUIPMENT_BASKETSTRETCHER}",
-				UnitEquipment.JumpCashion => $"{Loc.CE_UNITEQUIPMENT_JUMPCASHION}",
+				UnitEquipment.JumpCushion => $"{Loc.CE_UNITEQUIPMENT_JUMPCASHION}",
 				UnitEquipment.DoorOpeningKit => $"{Loc.CE_UNITEQUIPMENT_DOOROPENINGKIT}",
 				UnitEquipment.WaterDamage => $"{Loc.CE_UNITEQUIPMENT_WATERDAMAGE}",
 				UnitEquipment.Commander => $"{Loc.CE_UNITEQUIPMENT_COMMANDER}",
@@ -293,8 +293,8 @@ public class CommonEnumToStringConverter : IValueConverter {
 				"Rettungswagen" => MissionCategory.AmbulanceUrgent,
 				"Rettungswagen (mit Notarztindikation)" => MissionCategory.AmbulanceUrgentWithDoctor,
 				"Feuerwehr" => MissionCategory.FireAndRescue,
-				"Intensivverlegung" => MissionCategory.ICUTransfer,
-				_ => MissionCategory.Unknown,
+				"Intensivverlegung" => MissionCategory.IcuTransfer,
+				_ => MissionCategory.Empty,
 			};
 		}
 

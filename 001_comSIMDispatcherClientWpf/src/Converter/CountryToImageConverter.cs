@@ -26,7 +26,7 @@ public class CountryToImageConverter : IValueConverter {
 			Country.Netherlands => new Uri("pack://application:,,,/SIM Dispatcher;component/Resources/Flags/nl.svg"),
 			Country.UnitedKingdom => new Uri("pack://application:,,,/SIM Dispatcher;component/Resources/Flags/gb.svg"),
 			Country.France => new Uri("pack://application:,,,/SIM Dispatcher;component/Resources/Flags/fr.svg"),
-			Country.UnitedStates => new Uri("pack://application:,,,/SIM Dispatcher;component/Resources/Flags/us.svg"),
+			Country.UnitedStatesOfAmerica => new Uri("pack://application:,,,/SIM Dispatcher;component/Resources/Flags/us.svg"),
 			_ => null,
 		};
 	}

@@ -60,8 +60,8 @@ namespace com.SIMDispatcher.Client.Wpf.Extensions
                 // so the two environments never share a key pair.
                 collection.AddCryptoService(options =>
                 {
-                    options.AesKey = "<AES_KEY_DEVELOPMENT>";
-                    options.AesIv = "<AES_IV_DEVELOPMENT>";
+                    options.AesKey = "UDAQUr3rXpWy2zrdkL3RBlfRpSOxyxRqIU464FrJbuc=";
+                    options.AesIv = "aqZI5p2UiOdUT2rrbHLoDg==";
                 });
             }
             else

@@ -29,16 +29,16 @@ public static class DefaultColors
         // Unknown statuses get black, which is paired with the white default foreground.
         return status switch
         {
-            UnitStatus.DrivingToStation => "#f89406",
-            UnitStatus.AvailableWache => "#87d37c",
-            UnitStatus.AvailableStreet => "#019875",
-            UnitStatus.StatusWithoutTurn => "#fef160",
-            UnitStatus.OnTheWayToEmergency => "#d64541",
-            UnitStatus.AtEmergencyScene => "#4b77be",
-            UnitStatus.TheWayToHospital => "#bdc3c7",
-            UnitStatus.AtHospital => "#663399",
-            UnitStatus.OnTheRunHome => "#d2527f",
-            UnitStatus.NotYetEngaged => "#6c7a89",
+            UnitStatus.UrgentSpeakRequest => "#f89406",
+            UnitStatus.OnDuty => "#87d37c",
+            UnitStatus.OnDutyAlongWay => "#019875",
+            UnitStatus.SpeakRequest => "#fef160",
+            UnitStatus.OnTheWay => "#d64541",
+            UnitStatus.OnScene => "#4b77be",
+            UnitStatus.DriveToDestination => "#bdc3c7",
+            UnitStatus.ArrivedAtDestination => "#663399",
+            UnitStatus.Individual => "#d2527f",
+            UnitStatus.NotOnDuty => "#6c7a89",
             _ => "#000000",
         };
     }
@@ -65,16 +65,16 @@ public static class DefaultColors
         // else, including unknown values, uses white.
         return status switch
         {
-            UnitStatus.DrivingToStation => "#ffffff",
-            UnitStatus.AvailableWache => "#ffffff",
-            UnitStatus.AvailableStreet => "#ffffff",
-            UnitStatus.StatusWithoutTurn => "#000000",
-            UnitStatus.OnTheWayToEmergency => "#ffffff",
-            UnitStatus.AtEmergencyScene => "#ffffff",
-            UnitStatus.TheWayToHospital => "#ffffff",
-            UnitStatus.AtHospital => "#ffffff",
-            UnitStatus.OnTheRunHome => "#ffffff",
-            UnitStatus.NotYetEngaged => "#ffffff",
+            UnitStatus.UrgentSpeakRequest => "#ffffff",
+            UnitStatus.OnDuty => "#ffffff",
+            UnitStatus.OnDutyAlongWay => "#ffffff",
+            UnitStatus.SpeakRequest => "#000000",
+            UnitStatus.OnTheWay => "#ffffff",
+            UnitStatus.OnScene => "#ffffff",
+            UnitStatus.DriveToDestination => "#ffffff",
+            UnitStatus.ArrivedAtDestination => "#ffffff",
+            UnitStatus.Individual => "#ffffff",
+            UnitStatus.NotOnDuty => "#ffffff",
             _ => "#ffffff",
         };
     }

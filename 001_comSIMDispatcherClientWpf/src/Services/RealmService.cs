@@ -446,7 +446,7 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 						}
 						if (IncomingCallActive?.Id == x.Id)
 						{
-							if (x.State.Equals(Shared.Models.CallState.Dissolved))
+							if (x.State.Equals(Shared.Models.CallState.Gone))
 							{
 								IncomingCallActive = null;
 							}
@@ -521,36 +521,36 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 					try
 					{
 						// New notifications are inserted directly after the existing
-						// Request-category entries. This keeps requests grouped at the top and
+						// SpeakingRequest entries. This keeps requests grouped at the top and
 						// puts the newest non-request next. Example: with 2 requests already
 						// present, a new item goes to index 2.
-						Notifications.Insert(Notifications.Count(y => y.Category == Shared.Models.NotificationCateory.Request), x);
+						Notifications.Insert(Notifications.Count(y => y.Category == Shared.Models.NotificationCateory.SpeakingRequest), x);
 						switch (x.Category)
 						{
-							case Shared.Models.NotificationCateory.Statuschange:
+							case Shared.Models.NotificationCateory.StatusChange:
 								soundService.Statuschange();
 								break;
 
 							case Shared.Models.NotificationCateory.Information:
-							case Shared.Models.NotificationCateory.Request:
+							case Shared.Models.NotificationCateory.SpeakingRequest:
 								soundService.NotificationSpeak();
 								break;
-							case Shared.Models.NotificationCateory.Info:
+							case Shared.Models.NotificationCateory.DispatcherChanges:
 								// The Info sound plays for notifications with no user (UserId < 1)
-								// or from another user. The current user's own Info notifications
+								// or from another user. The current user's own DispatcherChanges notifications
 								// are silent.
 								if (x.UserId < 1 || x.UserId != logonService.User.Id)
 								{
 									soundService.NotificationInfo();
 								}
 								break;
-							case Shared.Models.NotificationCateory.Fire:
+							case Shared.Models.NotificationCateory.FireAlertSystem:
 								soundService.NotificationFire();
 								break;
-							case Shared.Models.NotificationCateory.Reminder:
+							case Shared.Models.NotificationCateory.PickupReminder:
 								soundService.NotificationReminder();
 								break;
-							case Shared.Models.NotificationCateory.Error:
+							case Shared.Models.NotificationCateory.Servermessage:
 								Client.Wpf.Helpers.Toast.Show(x.Text, "Servernachricht", false);
 								break;
 						}
@@ -762,9 +762,9 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
                         if (noticeToSpeak)
                         {
                             // Once a unit has its notice to speak, its pending speak-request
-                            // notification is dropped. Only the first matching Request entry is
+                            // notification is dropped. Only the first matching SpeakingRequest entry is
                             // removed. Remove(null) is a no-op when none exists.
-                            Notifications.Remove(Notifications.FirstOrDefault(y => y.Category == Shared.Models.NotificationCateory.Request && y.UnitId == unitId));
+                            Notifications.Remove(Notifications.FirstOrDefault(y => y.Category == Shared.Models.NotificationCateory.SpeakingRequest && y.UnitId == unitId));
                         }
                     }
                     catch (System.Exception exc)
@@ -940,7 +940,7 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 			}
 			// The active call is only one in the Active state connected to my workplace. This
 			// throws if MyWorkplace is null, that is, if the user owns no workplace.
-			IncomingCallActive = IncomingCalls.FirstOrDefault(x => x.WorkplaceConnectedNumber == this.MyWorkplace.Number && x.State.Equals(Shared.Models.CallState.Active));
+			IncomingCallActive = IncomingCalls.FirstOrDefault(x => x.WorkplaceConnectedNumber == this.MyWorkplace.Number && x.State.Equals(Shared.Models.CallState.Accept));
 
 			foreach (var unitdetail in data.Unitdetails)
 			{
@@ -1054,9 +1054,9 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 			{
 				statuspage.Units = statuspage.DisplayOption switch
 				{
-					Shared.Models.StatuspageDisplayOption.Callsign => new ObservableCollection<Shared.Models.StatuspageUnit>(statuspage.Units.OrderBy(x => x.Group).ThenBy(x => Vehicles.FirstOrDefault(y => y.Unit.Id == x.UnitId)?.Unit.CallsignShort)),
-					Shared.Models.StatuspageDisplayOption.Callname => new ObservableCollection<Shared.Models.StatuspageUnit>(statuspage.Units.OrderBy(x => x.Group).ThenBy(x => Vehicles.FirstOrDefault(y => y.Unit.Id == x.UnitId)?.Unit.CallsignVerbal)),
-					Shared.Models.StatuspageDisplayOption.Compatible => new ObservableCollection<Shared.Models.StatuspageUnit>(statuspage.Units.OrderBy(x => x.Group).ThenBy(x => Vehicles.FirstOrDefault(y => y.Unit.Id == x.UnitId)?.Unit.Callsign)),
+					Shared.Models.StatuspageDisplayOption.CallSignShort => new ObservableCollection<Shared.Models.StatuspageUnit>(statuspage.Units.OrderBy(x => x.Group).ThenBy(x => Vehicles.FirstOrDefault(y => y.Unit.Id == x.UnitId)?.Unit.CallsignShort)),
+					Shared.Models.StatuspageDisplayOption.CallSignVerbal => new ObservableCollection<Shared.Models.StatuspageUnit>(statuspage.Units.OrderBy(x => x.Group).ThenBy(x => Vehicles.FirstOrDefault(y => y.Unit.Id == x.UnitId)?.Unit.CallsignVerbal)),
+					Shared.Models.StatuspageDisplayOption.CallSign => new ObservableCollection<Shared.Models.StatuspageUnit>(statuspage.Units.OrderBy(x => x.Group).ThenBy(x => Vehicles.FirstOrDefault(y => y.Unit.Id == x.UnitId)?.Unit.Callsign)),
 					_ => statuspage.Units,
 				};
 			}
@@ -1344,7 +1344,7 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 		{
 			// These error codes from the ping are treated as the session having ended for this
 			// client. Other ClientErrors are silently ignored.
-			if (e.Code == Shared.Models.Errorcode.WorkplaceNotFound || e.Code == Shared.Models.Errorcode.OperationVersionTooOld || e.Code == Shared.Models.Errorcode.OperationCannotBeLocked || e.Code == Shared.Models.Errorcode.SessionLocked || e.Code == Shared.Models.Errorcode.RadiogroupOwnerOnly || e.Code == Shared.Models.Errorcode.RescueOnly)
+			if (e.Code == Shared.Models.Errorcode.MyWorkplaceNotFound || e.Code == Shared.Models.Errorcode.OperationVersionTooOld || e.Code == Shared.Models.Errorcode.OperationCannotBeLocked || e.Code == Shared.Models.Errorcode.SessionLocked || e.Code == Shared.Models.Errorcode.RadiogroupOwnerOnly || e.Code == Shared.Models.Errorcode.RescueOnly)
 			{
 				// Invoke, unlike BeginInvoke elsewhere, blocks the timer thread until the UI has
 				// handled the close.

@@ -38,10 +38,10 @@ namespace com.SIMDispatcher.Client.Wpf.Services
             }
 
 
-            foreach (Vehicle vehicle in realmService.Vehicles.Where(vehicle => (vehicle.Status != UnitStatus.AufNachAuftrag
-                                                                                && vehicle.Status != UnitStatus.AufDemWeg
-                                                                                && vehicle.Status != UnitStatus.AmEinsatzort
-                                                                                && vehicle.Status != UnitStatus.Transport
+            foreach (Vehicle vehicle in realmService.Vehicles.Where(vehicle => (vehicle.Status != UnitStatus.NotOnDuty
+                                                                                && vehicle.Status != UnitStatus.OnTheWay
+                                                                                && vehicle.Status != UnitStatus.OnScene
+                                                                                && vehicle.Status != UnitStatus.DriveToDestination
                                                                                 && !vehicle.NoticeToMove
                                                                                 && !vehicle.InSuggestion)))
             {
@@ -54,11 +54,11 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                 {
                     // These sentinel values put the unit at one end of the ascending sort
                     // regardless of distance.
-                    case UnitDispatchOption.NeverPreferred:
+                    case UnitDispatchOption.MinDistance:
                         suggestedRessource.DistanceMeters = int.MinValue;
                         break;
 
-                    case UnitDispatchOption.AlwaysPreferred:
+                    case UnitDispatchOption.MaxDistance:
                         suggestedRessource.DistanceMeters = int.MaxValue;
                         break;
 
@@ -88,10 +88,10 @@ namespace com.SIMDispatcher.Client.Wpf.Services
         {
             switch (vehicle.Status)
             {
-                case UnitStatus.AufNachAuftrag:
-                case UnitStatus.AufDemWeg:
-                case UnitStatus.AmEinsatzort:
-                case UnitStatus.Transport:
+                case UnitStatus.NotOnDuty:
+                case UnitStatus.OnTheWay:
+                case UnitStatus.OnScene:
+                case UnitStatus.DriveToDestination:
                     return null;
             }
 
@@ -107,11 +107,11 @@ namespace com.SIMDispatcher.Client.Wpf.Services
             };
             switch (vehicle.Unit.DispatchOption)
             {
-                case UnitDispatchOption.NeverPreferred:
+                case UnitDispatchOption.MinDistance:
                     suggestedRessource.DistanceMeters = int.MinValue;
                     break;
 
-                case UnitDispatchOption.AlwaysPreferred:
+                case UnitDispatchOption.MaxDistance:
                     suggestedRessource.DistanceMeters = int.MaxValue;
                     break;
 
@@ -144,13 +144,13 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                 }
 
                 foreach (Vehicle vehicle in realmService.Vehicles.Where(vehicle 
-                                                                        => vehicle.Status != UnitStatus.AufNachAuftrag
-                                                                        && vehicle.Status != UnitStatus.AufDemWeg
-                                                                        && vehicle.Status != UnitStatus.AmEinsatzort
-                                                                        && vehicle.Status != UnitStatus.Transport
+                                                                        => vehicle.Status != UnitStatus.NotOnDuty
+                                                                        && vehicle.Status != UnitStatus.OnTheWay
+                                                                        && vehicle.Status != UnitStatus.OnScene
+                                                                        && vehicle.Status != UnitStatus.DriveToDestination
                                                                         && !vehicle.NoticeToMove
                                                                         && !vehicle.InSuggestion
-                                                                        && (realmService.Commandcenter.Options.Contains(CommandcenterOption.StatusNichtFahren) || vehicle.Status != UnitStatus.AmZielort)
+                                                                        && (realmService.Commandcenter.Options.Contains(CommandcenterOption.UnitsWillBeSuggestedInStatus8) || vehicle.Status != UnitStatus.ArrivedAtDestination)
                                                   ))
                 {
                     var suggestedRessource = new SuggestedRessource()
@@ -160,11 +160,11 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                     };
                     switch (vehicle.Unit.DispatchOption)
                     {
-                        case UnitDispatchOption.NeverPreferred:
+                        case UnitDispatchOption.MinDistance:
                             suggestedRessource.DistanceMeters = int.MinValue;
                             break;
 
-                        case UnitDispatchOption.AlwaysPreferred:
+                        case UnitDispatchOption.MaxDistance:
                             suggestedRessource.DistanceMeters = int.MaxValue;
                             break;
 
@@ -174,9 +174,9 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                                 suggestedRessource.DistanceMeters = new Coordinates(suggestedRessource.CordsStart[0], suggestedRessource.CordsStart[1]).DistanceTo(new Coordinates((double)operation.Location.Lat, (double)operation.Location.Lng), Coordinates.UnitOfLength.Meters);
                             }
 
-                            if (vehicle.Status == UnitStatus.ImDienstBereit)
+                            if (vehicle.Status == UnitStatus.OnDutyAlongWay)
                             {
-                                // A unit in ImDienstBereit status gets 700 m taken off its
+                                // A unit in OnDutyAlongWay status gets 700 m taken off its
                                 // distance so it ranks ahead of units slightly closer, but only
                                 // when the distance exceeds 700 m: 2500 becomes 1800, while 600
                                 // stays 600 and never turns negative.
@@ -400,9 +400,9 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                     // upgrade increments do not change the incident's keyword.
                     Keyword keyword = keywordOriginal.Copy();
                     // True only when dispatch groups already produced suggestions and the
-                    // AusruestungIgnorieren option is off. In that case equipment is not used to
+                    // IncludeKeywordEquipmenEvenIfDispatchOrderFound option is off. In that case equipment is not used to
                     // pick further units.
-                    bool ignoreEquipment = suggestedRessourcesFinal.Count > 0 && !realmService.Commandcenter.Options.Contains(CommandcenterOption.AusruestungIgnorieren);
+                    bool ignoreEquipment = suggestedRessourcesFinal.Count > 0 && !realmService.Commandcenter.Options.Contains(CommandcenterOption.IncludeKeywordEquipmenEvenIfDispatchOrderFound);
                     // An upgrade asks for one more unit of every vehicle type the keyword already
                     // requires. Types at zero stay at zero.
                     if (upgrade)
@@ -475,7 +475,7 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                     // groups can still add them.
                     foreach (SuggestedRessource suggestion in suggestedRessourcesAll)
                     {
-                        if (suggestion.Vehicle.Unit.DispatchOption != UnitDispatchOption.Never && IsUnitGoodChoice(keyword, suggestion.Vehicle.Unit, ignoreEquipment))
+                        if (suggestion.Vehicle.Unit.DispatchOption != UnitDispatchOption.Exclude && IsUnitGoodChoice(keyword, suggestion.Vehicle.Unit, ignoreEquipment))
                         {
                             AddToFinal(ref suggestedRessourcesFinal, suggestion);
                         }
@@ -507,12 +507,12 @@ namespace com.SIMDispatcher.Client.Wpf.Services
 
             // The branches are exclusive and checked in this order, so a unit that fits several
             // categories uses up only the first open slot it matches.
-            if (keyword.AmountHelicopterICU > 0 && unit.Category == UnitCategory.Helicopter_ICU)
+            if (keyword.AmountHelicopterICU > 0 && unit.Category == UnitCategory.ITH)
             {
                 keyword.AmountHelicopterICU--;
                 itemsFound = true;
             }
-            else if (keyword.AmountAmbulanceICU > 0 && unit.Category == UnitCategory.Ambulance_ICU)
+            else if (keyword.AmountAmbulanceICU > 0 && unit.Category == UnitCategory.ITW)
             {
                 keyword.AmountAmbulanceICU--;
                 itemsFound = true;
@@ -527,17 +527,17 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                 keyword.AmountDoctor--;
                 itemsFound = true;
             }
-            else if (keyword.AmountAmbulanceDoctor > 0 && unit.Category == UnitCategory.Ambulance_RD)
+            else if (keyword.AmountAmbulanceDoctor > 0 && unit.Category == UnitCategory.NAW)
             {
                 keyword.AmountAmbulanceDoctor--;
                 itemsFound = true;
             }
-            else if (keyword.AmountDoctorGround > 0 && unit.Category == UnitCategory.GroundDoctor)
+            else if (keyword.AmountDoctorGround > 0 && unit.Category == UnitCategory.NEF)
             {
                 keyword.AmountDoctorGround--;
                 itemsFound = true;
             }
-            else if (keyword.AmountHelicopter > 0 && unit.Category == UnitCategory.Helicopter)
+            else if (keyword.AmountHelicopter > 0 && unit.Category == UnitCategory.RTH)
             {
                 keyword.AmountHelicopter--;
                 itemsFound = true;
@@ -638,7 +638,7 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                 {
                     // Units with NoticeToMove never count towards totalCount, whatever their
                     // status.
-                    if (!vehicle.NoticeToMove && (vehicle.Status == UnitStatus.AufWache || vehicle.Status == UnitStatus.ImDienstBereit || (vehicle.Status == UnitStatus.AmZielort && realmService.Commandcenter.Options.Contains(CommandcenterOption.StatusNichtFahren))))
+                    if (!vehicle.NoticeToMove && (vehicle.Status == UnitStatus.OnDuty || vehicle.Status == UnitStatus.OnDutyAlongWay || (vehicle.Status == UnitStatus.ArrivedAtDestination && realmService.Commandcenter.Options.Contains(CommandcenterOption.UnitsWillBeSuggestedInStatus8))))
                     {
                         totalCount++;
                         continue;

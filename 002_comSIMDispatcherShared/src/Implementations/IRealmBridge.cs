@@ -11,7 +11,7 @@ namespace com.SIMDispatcher.Shared.Implementations
         /// <summary>
         /// Each nullable argument can be null, so a call may carry only the settings being changed.
         /// </summary>
-        Task GamePostAsync(int? gamespeed, SessionAccess? sessionAccess, int? reduceMissionload);
+        Task GamePostAsync(int? gamespeed = null, SessionAccess? access = null, int? reduceMissionload = null);
         Task IncomingCallAcceptPostAsync(int incomingCallId);
         Task IncomingCallDisconnectPostAsync();
         Task OutgoingCallDisconnectPostAsync();

@@ -39,7 +39,7 @@ public class RealmBridge : IRealmBridge
     /// Only the non-null arguments become parameters, so passing null leaves that setting out of
     /// the request entirely.
     /// </summary>
-    public async Task GamePostAsync(int? gamespeed, SessionAccess? sessionAccess, int? reduceMissionload)
+    public async Task GamePostAsync(int? gamespeed = null, SessionAccess? access = null, int? reduceMissionload = null)
     {
         try
         {
@@ -52,11 +52,11 @@ public class RealmBridge : IRealmBridge
             {
                 restParams.Add(new RestParams("reduceMissionload", reduceMissionload.Value.ToString()));
             }
-            if (sessionAccess != null)
+            if (access != null)
             {
                 // Enum ToString sends the member name, for example "Public", not its numeric
                 // value.
-                restParams.Add(new RestParams("sessionAccess", sessionAccess.Value.ToString()));
+                restParams.Add(new RestParams("sessionAccess", access.Value.ToString()));
             }
             var result = await _restService.ExecuteAsync("game", Method.Post, [.. restParams]);
             ProcessResult(result);

@@ -48,6 +48,15 @@ namespace com.SIMDispatcher.Shared.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to AccountEmailUnverified.
+        /// </summary>
+        public static string AccountEmailUnverified {
+            get {
+                return ResourceManager.GetString("AccountEmailUnverified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Your account is locked..
         /// </summary>
         public static string AccountLocked {
@@ -426,6 +435,24 @@ namespace com.SIMDispatcher.Shared.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to OperationCannotBeLocked.
+        /// </summary>
+        public static string OperationCannotBeLocked {
+            get {
+                return ResourceManager.GetString("OperationCannotBeLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OperationVersionTooOld.
+        /// </summary>
+        public static string OperationVersionTooOld {
+            get {
+                return ResourceManager.GetString("OperationVersionTooOld", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The new password is insecure, please try another password that is longer than 6 and has letters and numbers..
         /// </summary>
         public static string PasswordInsecure {
@@ -480,6 +507,15 @@ namespace com.SIMDispatcher.Shared.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to RadiogroupOwnerOnly.
+        /// </summary>
+        public static string RadiogroupOwnerOnly {
+            get {
+                return ResourceManager.GetString("RadiogroupOwnerOnly", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Realm.
         /// </summary>
         public static string RealmNotAvailable {
@@ -516,11 +552,29 @@ namespace com.SIMDispatcher.Shared.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to RescueOnly.
+        /// </summary>
+        public static string RescueOnly {
+            get {
+                return ResourceManager.GetString("RescueOnly", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to No server available, please contact our support..
         /// </summary>
         public static string ServerNotAvailable {
             get {
                 return ResourceManager.GetString("ServerNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SessionLocked.
+        /// </summary>
+        public static string SessionLocked {
+            get {
+                return ResourceManager.GetString("SessionLocked", resourceCulture);
             }
         }
         

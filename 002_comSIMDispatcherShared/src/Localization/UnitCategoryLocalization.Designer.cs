@@ -47,6 +47,18 @@ namespace com.SIMDispatcher.Shared.Localization {
             }
         }
         
+        public static string Am {
+            get {
+                return ResourceManager.GetString("Am", resourceCulture);
+            }
+        }
+        
+        public static string Am2 {
+            get {
+                return ResourceManager.GetString("Am2", resourceCulture);
+            }
+        }
+        
         public static string DLK {
             get {
                 return ResourceManager.GetString("DLK", resourceCulture);

@@ -99,11 +99,17 @@ namespace com.SIMDispatcher.Shared.Models
         [Display(Description = nameof(ErrorcodeLocalization.MyWorkplaceNotFound), ResourceType = typeof(ErrorcodeLocalization))] MyWorkplaceNotFound = 59,
         [Display(Description = nameof(ErrorcodeLocalization.IncomingCallNotFound), ResourceType = typeof(ErrorcodeLocalization))] IncomingCallNotFound = 60,
         [Display(Description = nameof(ErrorcodeLocalization.IncomingCallInWrongState), ResourceType = typeof(ErrorcodeLocalization))] IncomingCallInWrongState = 61,
+        [Display(Description = nameof(ErrorcodeLocalization.IncomingCallBindToOtherWorkplace), ResourceType = typeof(ErrorcodeLocalization))] IncomingCallBindToOtherWorkplace = 62,
+        [Display(Description = nameof(ErrorcodeLocalization.AccountEmailUnverified), ResourceType = typeof(ErrorcodeLocalization))] AccountEmailUnverified = 63,
+        [Display(Description = nameof(ErrorcodeLocalization.OperationVersionTooOld), ResourceType = typeof(ErrorcodeLocalization))] OperationVersionTooOld = 64,
+        [Display(Description = nameof(ErrorcodeLocalization.OperationCannotBeLocked), ResourceType = typeof(ErrorcodeLocalization))] OperationCannotBeLocked = 65,
+        [Display(Description = nameof(ErrorcodeLocalization.SessionLocked), ResourceType = typeof(ErrorcodeLocalization))] SessionLocked = 66,
+        [Display(Description = nameof(ErrorcodeLocalization.RadiogroupOwnerOnly), ResourceType = typeof(ErrorcodeLocalization))] RadiogroupOwnerOnly = 67,
         /// <summary>
-        /// This is the highest assigned value. Any integer outside 0 to 62 still converts to
+        /// This is the highest assigned value. Any integer outside 0 to 68 still converts to
         /// Errorcode but matches no member and has no Display text.
         /// </summary>
-        [Display(Description = nameof(ErrorcodeLocalization.IncomingCallBindToOtherWorkplace), ResourceType = typeof(ErrorcodeLocalization))] IncomingCallBindToOtherWorkplace = 62,
+        [Display(Description = nameof(ErrorcodeLocalization.RescueOnly), ResourceType = typeof(ErrorcodeLocalization))] RescueOnly = 68,
 
     }
 }

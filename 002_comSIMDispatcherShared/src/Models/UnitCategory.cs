@@ -195,6 +195,10 @@ public enum UnitCategory
     /// KEF
     /// </summary>
     [Display(ResourceType = typeof(Localization.UnitCategoryLocalization), Description = nameof(KEF))]
-    KEF
+    KEF,
+    [Display(ResourceType = typeof(Localization.UnitCategoryLocalization), Description = nameof(Am))]
+    Am,
+    [Display(ResourceType = typeof(Localization.UnitCategoryLocalization), Description = nameof(Am2))]
+    Am2
     
 }

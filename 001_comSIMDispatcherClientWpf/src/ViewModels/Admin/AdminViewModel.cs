@@ -10,6 +10,7 @@ using com.SIMDispatcher.Shared.Helpers;
 using com.SIMDispatcher.Shared.Models;
 using com.SIMDispatcher.Shared.Services;
 using MapControl;
+using Location = MapControl.Location;
 using Microsoft.Extensions.DependencyInjection;
 using Ookii.Dialogs.Wpf;
 using ReactiveUI;
@@ -75,7 +76,7 @@ public class AdminViewModel : BaseViewModel
     public ObservableCollection<Poi> PoisPickup { get; init; } = [];
     public ObservableCollection<Radiogroup> Radiogroups { get; init; } = [];
     public ObservableCollection<Statuspage> Statuspages { get; init; } = [];
-    public EnumCollection EnumCollection { get; init; } = [];
+    public EnumCollection EnumCollection { get; init; } = new();
     public ObservableCollection<Unit> Units { get; init; } = [];
 
 
@@ -331,11 +332,11 @@ public class AdminViewModel : BaseViewModel
             {
                 // A POI always goes into Pois and into at most one of the home or pickup lists,
                 // depending on its category.
-                if (poi.Category is PoiCategory.HouseHospital or PoiCategory.HouseOfConvalescence or PoiCategory.ConformityHospitalDepartment
-                    or PoiCategory.HospitalTransfer or PoiCategory.BackToHospital)
+                if (poi.Category is PoiCategory.Rettungswache or PoiCategory.Feuerwache or PoiCategory.Feuerwehrgerätehaus
+                    or PoiCategory.Luftrettungszentrum or PoiCategory.OrtsvereinHiOrg)
                     PoisHome.Add(poi);
 
-                if (poi.Category == PoiCategory.HospitalEmergency)
+                if (poi.Category == PoiCategory.Abholpunkt)
                     PoisPickup.Add(poi);
 
                 Pois.Add(poi);
@@ -499,14 +500,14 @@ public class AdminViewModel : BaseViewModel
                     // together.
                     switch (newPoi.Category)
                     {
-                        case PoiCategory.HospitalEmergency:
+                        case PoiCategory.Abholpunkt:
                             PoisPickup.Add(newPoi);
                             break;
-                        case PoiCategory.HouseHospital:
-                        case PoiCategory.HouseOfConvalescence:
-                        case PoiCategory.ConformityHospitalDepartment:
-                        case PoiCategory.HospitalTransfer:
-                        case PoiCategory.BackToHospital:
+                        case PoiCategory.Rettungswache:
+                        case PoiCategory.Feuerwache:
+                        case PoiCategory.Feuerwehrgerätehaus:
+                        case PoiCategory.Luftrettungszentrum:
+                        case PoiCategory.OrtsvereinHiOrg:
                             PoisHome.Add(newPoi);
                             break;
                     }

@@ -411,7 +411,7 @@ public class LauncherViewModel : BaseViewModel
                     // Only errors that mean the stored account can no longer sign in remove the
                     // saved credential. Other failures, such as a network error, keep it so the
                     // next start can try again.
-                    if (exception.Code is Errorcode.AccountUnknown or Errorcode.AccountPasswordInvalid or Errorcode.AccountEmailUnverified or Errorcode.AccountDeleted or Errorcode.AccountUsernameInvalid or Errorcode.AccountIsBanned)
+                    if (exception.Code is Errorcode.UserNotExisting or Errorcode.CredentialsInvalid or Errorcode.AccountEmailUnverified or Errorcode.FormatInvalidUsername or Errorcode.AccountLocked)
                     {
                         CredentialManager.DeleteCredential("SIM Dispatcher");
                     }

@@ -4,7 +4,6 @@ using com.SIMDispatcher.Client.Wpf.Services;
 using com.SIMDispatcher.Shared.Extensions;
 using com.SIMDispatcher.Shared.Models;
 using com.SIMDispatcher.Shared.Services;
-using com.SIMDispatcher.Shared.ViewModels;
 using Microsoft.Extensions.DependencyInjection;
 using ReactiveUI.Fody.Helpers;
 using Syncfusion.Windows.Shared;
@@ -142,9 +141,9 @@ public class SessionsViewModel : BaseViewModel
             var session = Sessions.FirstOrDefault(x => x.Id == e.Session.Id);
             // Announces only a transition from not open to open, and only for sessions the
             // signed-in user created; unknown sessions are added without a toast.
-            if (session != null && session.State != SessionState.Open && logonService.User?.Id == e.Session.CreatedByUserId)
+            if (session != null && session.State != SessionState.Ready && logonService.User?.Id == e.Session.CreatedByUserId)
             {
-                if (e.Session.State.Equals(SessionState.Open))
+                if (e.Session.State.Equals(SessionState.Ready))
                 {
                     Toast.Show(e.Session.GetFullName() + " kann nun beigetreten werden.", "Information", false);
                 }

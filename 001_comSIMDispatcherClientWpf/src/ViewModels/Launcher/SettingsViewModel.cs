@@ -374,16 +374,16 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher
                 // binding dialog. Any other type goes straight to redemption with no dialog.
                 switch (value)
                 {
-                    case GamekeyType.Invalid:
+                    case GamekeyType.NotValid:
                         Helpers.Toast.Show("Der Aktivierungsschlüssel ist ungültig", "Fehler", true);
                         return;
-                    case GamekeyType.Standard:
+                    case GamekeyType.RetailDE:
                     {
                         if (!Helpers.Dialog.ShowYesNo("SIM Dispatcher: Standard-Edition",
                                 $"Wenn der Aktivierungsschlüssel eingelöst wird, wird dieser verbindlich an dein Konto \"{User.Username} ({User.Email})\" gebunden. Der Aktivierungsschlüssel kann dann nicht mehr verwendet werden.")) return;
                         break;
                     }
-                    case GamekeyType.Rename:
+                    case GamekeyType.UserRename:
                     {
                         if (!Helpers.Dialog.ShowYesNo("SIM Dispatcher: Kontoumbenennung",
                                 $"Wenn der Aktivierungsschlüssel eingelöst wird, wird dieser verbindlich an dein Konto \"{User.Username} ({User.Email})\" gebunden. Der Aktivierungsschlüssel kann dann nicht mehr verwendet werden.")) return;

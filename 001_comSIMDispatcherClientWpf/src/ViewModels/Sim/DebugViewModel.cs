@@ -5,7 +5,6 @@ using com.SIMDispatcher.Shared.Services;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using System;
-using System.Drawing.Design;
 using System.Windows.Input;
 using Syncfusion.Windows.Shared;
 

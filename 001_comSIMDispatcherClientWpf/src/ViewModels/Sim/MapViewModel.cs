@@ -3,6 +3,7 @@ using com.SIMDispatcher.Client.Wpf.Services;
 using com.SIMDispatcher.Shared.Models;
 using com.SIMDispatcher.Shared.Services;
 using MapControl;
+using Location = MapControl.Location;
 using ReactiveUI;
 using Syncfusion.Windows.Shared;
 using System;
@@ -78,7 +79,7 @@ public class MapViewModel : BaseViewModel, IDisposable
             var location = new Location(vehicle.Position[0], vehicle.Position[1]);
             // Only the first vehicle at a given exact location is accepted; later ones at the same
             // coordinates stay hidden until the next refresh clears the list.
-            args.Accepted = (ShowStatus2 || vehicle.Status != UnitStatus.StandortAendern) && (ShowStatus6 || vehicle.Status != UnitStatus.EinsatzstelleErreicht) && !usedLocations.Contains(location);
+            args.Accepted = (ShowStatus2 || vehicle.Status != UnitStatus.OnDuty) && (ShowStatus6 || vehicle.Status != UnitStatus.NotOnDuty) && !usedLocations.Contains(location);
             if (args.Accepted)
             {
                 usedLocations.Add(location);
@@ -96,7 +97,7 @@ public class MapViewModel : BaseViewModel, IDisposable
             }
             // Operations need both coordinates and the ShowOperations toggle; closed, planned and
             // provided ones are never drawn.
-            args.Accepted = operation.Location?.Lat != null && operation.Location.Lng != null && ShowOperations && operation.State is not Shared.Models.OperationState.Closed and not Shared.Models.OperationState.Planned and not Shared.Models.OperationState.Provided;
+            args.Accepted = operation.Location?.Lat != null && operation.Location.Lng != null && ShowOperations && operation.State is not Shared.Models.OperationState.Closed and not Shared.Models.OperationState.Planned and not Shared.Models.OperationState.AllOut;
         };
 
         // Centres on the command centre's district at zoom 14; otherwise a fixed fallback centre

@@ -63,7 +63,7 @@ public class NotificationsViewModel : BaseViewModel, IDisposable
             Notifications.Add(new Notification()
             {
                 CreatedOn = realmService.Gametime,
-                Category = NotificationCateory.SpeakRequest,
+                Category = NotificationCateory.SpeakingRequest,
                 Text = $"{vehicle.Unit} mit Sprechwunsch in Gruppe {realmService.Radiogroups.Single((Radiogroup y) => y.Id == vehicle.Unit.RadiogroupId)}.",
                 UnitId = vehicle.Unit.Id
             });
@@ -148,8 +148,8 @@ public class NotificationsViewModel : BaseViewModel, IDisposable
         switch (notification.Category)
         {
             case NotificationCateory.Information when HideInformation:
-            case NotificationCateory.Fms when HideFms:
-            case NotificationCateory.Reminder when HideReminder:
+            case NotificationCateory.StatusChange when HideFms:
+            case NotificationCateory.PickupReminder when HideReminder:
                 return false;
         }
         return true;

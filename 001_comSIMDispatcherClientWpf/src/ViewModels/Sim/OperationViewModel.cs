@@ -260,7 +260,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
                 // duplicates or held elsewhere, not only the ones actually added.
                 if (addSuggestedRessources.Count > 0)
                 {
-                    await RealmService.SessionHubNotifyAboutUnitsInSuggestionAsync(addSuggestedRessources.Select(x => x.Vehicle.Unit.Id).ToArray());
+                    await RealmService.SessionHubNotifyAboutUnitsInSuggestionAsync(addSuggestedRessources.Select(x => x.Vehicle.Unit.Id).ToArray(), true);
                 }
             }
             catch (ClientError e)
@@ -359,7 +359,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
             InputKeyword5 = SelectedOperation?.Keyword5?.Name;
             InputKeyword6 = SelectedOperation?.Keyword6?.Name;
 
-            if (SelectedOperation == null || SelectedOperation.State is OperationState.Cleared or OperationState.Closed or OperationState.Dispatched)
+            if (SelectedOperation == null || SelectedOperation.State is OperationState.AllOut or OperationState.Closed or OperationState.Dispatched)
             {
                 return;
             }
@@ -523,6 +523,17 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
             }
         }
 
+        public async Task ChangePickupOnAsync(DateTime? pickupOn)
+        {
+            if (SelectedOperation == null)
+            {
+                return;
+            }
+
+            SelectedOperation.PickupOn = pickupOn;
+            await SaveAsync();
+        }
+
         private async Task SaveAsync()
         {
             if (SelectedOperation == null)
@@ -614,10 +625,10 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
         private async void ActiveIncomingCallChanged(IncomingCall? incomingCall)
         {
             ActiveIncomingCall = incomingCall;
-            // An operation is created automatically only for a fresh call on the recording line.
+            // An operation is created automatically only for a fresh call on the emergency line.
             // Calls taken back from hold do not create one, and neither does a command centre that
             // has the option switched off.
-            if (incomingCall is { Line: IncomingCallLine.RecordingLine } && !incomingCall.WasOnHold && !RealmService.Commandcenter.Options.Contains(CommandcenterOption.DisableAutomaticCreationOfOperations))
+            if (incomingCall is { Line: IncomingCallLine.Emergency } && !incomingCall.WasOnHold && !RealmService.Commandcenter.Options.Contains(CommandcenterOption.IsCreateOperationOnCallAcceptDisabled))
             {
                 // The current operation is saved first so that unsaved edits are not lost when the
                 // new operation takes the selection.
@@ -734,9 +745,9 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 
         private async void Clear(object? obj)
         {
-            // Only an operation in state Empty can be cleared. Any operation that has progressed
+            // Only an operation in state Created can be cleared. Any operation that has progressed
             // further keeps its data.
-            if (SelectedOperation == null || SelectedOperation.State != OperationState.Empty)
+            if (SelectedOperation == null || SelectedOperation.State != OperationState.Created)
             {
                 return;
             }
@@ -861,7 +872,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
                 {
                     // Once an operation has been dispatched, closed or cleared, geocoding still
                     // updates its coordinates but the map no longer jumps to it.
-                    bool isDispatchedOrFinished = SelectedOperation.State is OperationState.Dispatched or OperationState.Closed or OperationState.Cleared;
+                    bool isDispatchedOrFinished = SelectedOperation.State is OperationState.Dispatched or OperationState.Closed or OperationState.AllOut;
 
                     if (isDispatchedOrFinished)
                     {
@@ -930,15 +941,15 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
                     // The caller location is used only when the command centre option matching its
                     // kind is set: a POI that shows its object name, a plain POI, or a bare
                     // participant location. Otherwise the operation is created without a location.
-                    if (ActiveIncomingCall?.ParticipantLocation is { Poi.ShowObjectNameAsCallerNumber: true } && RealmService.Commandcenter.Options.Contains(CommandcenterOption.AutomaticCreationOfOperationsWithPoiAndDisplayOfObjectNames))
+                    if (ActiveIncomingCall?.ParticipantLocation is { Poi.ShowObjectNameAsCallerNumber: true } && RealmService.Commandcenter.Options.Contains(CommandcenterOption.OperationLocationFromCallKnownPoi))
                     {
                         location = ActiveIncomingCall?.ParticipantLocation;
                     }
-                    else if (ActiveIncomingCall?.ParticipantLocation is { Poi.ShowObjectNameAsCallerNumber: false } && RealmService.Commandcenter.Options.Contains(CommandcenterOption.AutomaticCreationOfOperationsWithPoi))
+                    else if (ActiveIncomingCall?.ParticipantLocation is { Poi.ShowObjectNameAsCallerNumber: false } && RealmService.Commandcenter.Options.Contains(CommandcenterOption.OperationLocationFromCallUnknownPoi))
                     {
                         location = ActiveIncomingCall?.ParticipantLocation;
                     }
-                    else if (ActiveIncomingCall?.ParticipantLocation is { Poi: null } && RealmService.Commandcenter.Options.Contains(CommandcenterOption.AutomaticCreationOfOperationsWithParticipantLocation))
+                    else if (ActiveIncomingCall?.ParticipantLocation is { Poi: null } && RealmService.Commandcenter.Options.Contains(CommandcenterOption.OperationLocationFromCallAddress))
                     {
                         location = ActiveIncomingCall?.ParticipantLocation;
                     }
@@ -1068,7 +1079,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
             // Only locations known to have an address but no coordinates are geocoded on
             // selection, so switching operations does not repeat lookups for locations already
             // placed.
-            if (operation?.Location?.Accuracy == LocationAccuracy.AddressWithoutCoordinates)
+            if (operation?.Location?.Accuracy == LocationAccuracy.NotSet)
             {
                 await operation.Location.FindBestCordsAsync(geoService, RealmService.Commandcenter.CustomGeocodingSearchFormat);
             }

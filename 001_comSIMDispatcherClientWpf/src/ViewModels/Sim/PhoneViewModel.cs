@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using com.SIMDispatcher.Client.Wpf.Extensions;
 using com.SIMDispatcher.Client.Wpf.Helpers;
 using com.SIMDispatcher.Client.Wpf.Models;
-using com.SIMDispatcher.Client.Wpf.Properties;
 using com.SIMDispatcher.Client.Wpf.Services;
 using com.SIMDispatcher.Client.Wpf.Windows.Sim;
 using com.SIMDispatcher.Shared.Models;
@@ -178,9 +177,9 @@ public class PhoneViewModel : BaseViewModel, IDisposable
 
         IsDialing = true;
         // The dial sound depends on the state: dialing tone, busy tone, or neither.
-        soundService.DialStart(outgoingCall.State == CallState.Dialing, outgoingCall.State == CallState.Busy);
-        // Only a Waiting call is answered later; Dialing and Busy calls just keep the tone going.
-        if (outgoingCall.State != CallState.Waiting)
+        soundService.DialStart(outgoingCall.State == CallState.NotFound, outgoingCall.State == CallState.Busy);
+        // Only a Ring call is answered later; NotFound and Busy calls just keep the tone going.
+        if (outgoingCall.State != CallState.Ring)
             return;
 
         // Simulated time until the callee picks up. EndCall may run in the meantime.
@@ -192,7 +191,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
             return;
 
         ActiveCall = outgoingCall;
-        ActiveCall.State = CallState.Accepted;
+        ActiveCall.State = CallState.Accept;
         // Accept time is game time, not wall-clock time, matching the message timestamps.
         ActiveCall.CallAcceptOn = RealmService.Gametime;
         Messages.Add(new Textbubble
@@ -252,8 +251,8 @@ public class PhoneViewModel : BaseViewModel, IDisposable
     }
 
     /// <summary>
-    /// Picks the first Waiting call by line priority: Line1, then ParticipantsLine, SystemLine,
-    /// Line2. An id below 1 counts as "none found", so call ids are expected to be positive.
+    /// Picks the first Ring call by line priority: Emergency, then Ambulance, ExternalCC,
+    /// Regular. An id below 1 counts as "none found", so call ids are expected to be positive.
     /// </summary>
     private async void FirstCall(object? obj)
     {
@@ -263,7 +262,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
         {
             var incomingToPickUpId = 0;
             foreach (var incomingCall in IncomingCalls)
-                if (incomingCall.State == CallState.Waiting && incomingCall.Line == IncomingCallLine.Line1)
+                if (incomingCall.State == CallState.Ring && incomingCall.Line == IncomingCallLine.Emergency)
                 {
                     incomingToPickUpId = incomingCall.Id;
                     break;
@@ -271,7 +270,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
 
             if (incomingToPickUpId < 1)
                 foreach (var incomingCall in IncomingCalls)
-                    if (incomingCall.State == CallState.Waiting && incomingCall.Line == IncomingCallLine.ParticipantsLine)
+                    if (incomingCall.State == CallState.Ring && incomingCall.Line == IncomingCallLine.Ambulance)
                     {
                         incomingToPickUpId = incomingCall.Id;
                         break;
@@ -279,7 +278,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
 
             if (incomingToPickUpId < 1)
                 foreach (var incomingCall in IncomingCalls)
-                    if (incomingCall.State == CallState.Waiting && incomingCall.Line == IncomingCallLine.SystemLine)
+                    if (incomingCall.State == CallState.Ring && incomingCall.Line == IncomingCallLine.ExternalCC)
                     {
                         incomingToPickUpId = incomingCall.Id;
                         break;
@@ -287,7 +286,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
 
             if (incomingToPickUpId < 1)
                 foreach (var incomingCall in IncomingCalls)
-                    if (incomingCall.State == CallState.Waiting && incomingCall.Line == IncomingCallLine.Line2)
+                    if (incomingCall.State == CallState.Ring && incomingCall.Line == IncomingCallLine.Regular)
                     {
                         incomingToPickUpId = incomingCall.Id;
                         break;
@@ -339,11 +338,11 @@ public class PhoneViewModel : BaseViewModel, IDisposable
             if (lastPlayRingtone.HasValue)
                 if ((DateTime.Now - lastPlayRingtone.Value).TotalSeconds < RingtoneIntervallSeconds)
                     return;
-            // A waiting Line1 call wins and plays the urgent ringtone; any other waiting line
+            // A ringing Emergency call wins and plays the urgent ringtone; any other waiting line
             // plays the normal one. After either plays, lastPlayRingtone restarts the 8 second
             // gap.
             foreach (var incomingCall in IncomingCalls)
-                if (incomingCall.Line == IncomingCallLine.Line1 && incomingCall.State == CallState.Waiting)
+                if (incomingCall.Line == IncomingCallLine.Emergency && incomingCall.State == CallState.Ring)
                 {
                     soundService.RingtoneUrgent();
                     lastPlayRingtone = DateTime.Now;
@@ -351,7 +350,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                 }
 
             foreach (var incomingCall in IncomingCalls)
-                if (incomingCall.Line != IncomingCallLine.Line1 && incomingCall.State == CallState.Waiting)
+                if (incomingCall.Line != IncomingCallLine.Emergency && incomingCall.State == CallState.Ring)
                 {
                     soundService.RingtoneNormal();
                     lastPlayRingtone = DateTime.Now;
@@ -380,7 +379,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
             var dialog = (CallDialog)obj;
             // The call id is remembered before the delays, so the automatic hang-up later only
             // hits this same call and not one accepted in between.
-            if (dialog.Action == CallDialogAction.FakeAnswered)
+            if (dialog.Action == CallDialogAction.EndCall)
                 disconnectIncomingCallId = ActiveCall.Id;
             Messages.Add(new Textbubble
             {
@@ -398,11 +397,11 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                 Text = dialog.Answer,
                 Subtext = RealmService.Gametime.ToString("HH:mm")
             });
-            if (dialog.Action == CallDialogAction.NoDoctorAbort)
+            if (dialog.Action == CallDialogAction.NoDoctorAvailable)
                 if (ActiveCall is IncomingCall ic)
                     if (ic.ParticipantUnitId != null)
                         await RealmService.Bridge.UnitNodoctorPostAsync(ic.ParticipantUnitId.Value);
-            if (dialog.Action is CallDialogAction.FakeAnswered or CallDialogAction.NoDoctorAbort)
+            if (dialog.Action is CallDialogAction.EndCall or CallDialogAction.NoDoctorAvailable)
             {
                 // FakeAnswered and NoDoctorAbort end with the caller hanging up after 1 to 2
                 // seconds.
@@ -413,7 +412,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                     await RealmService.Bridge.OutgoingCallDisconnectPostAsync();
             }
 
-            if (dialog.Action is CallDialogAction.Police or CallDialogAction.RoadService or CallDialogAction.EnergyProvider)
+            if (dialog.Action is CallDialogAction.PoliceRequest or CallDialogAction.RoadServiceRequest or CallDialogAction.EnergyServiceProviderRequest)
             {
                 // Next(1000) gives 0 to 999 ms.
                 await Task.Delay(new Random().Next(1000));
@@ -440,7 +439,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                 // pause; the reply bubble is added only if the request did not throw.
                 switch (dialog.Action)
                 {
-                    case CallDialogAction.Police:
+                    case CallDialogAction.PoliceRequest:
                         await RealmService.Bridge.OperationSendSupporterPostAsync(window.SelectedOperation.Id, "police");
                         Messages.Add(new Textbubble
                         {
@@ -448,7 +447,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                             Subtext = RealmService.Gametime.ToString("HH:mm")
                         });
                         break;
-                    case CallDialogAction.RoadService:
+                    case CallDialogAction.RoadServiceRequest:
                         await RealmService.Bridge.OperationSendSupporterPostAsync(window.SelectedOperation.Id, "roadservice");
                         Messages.Add(new Textbubble
                         {
@@ -456,7 +455,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                             Subtext = RealmService.Gametime.ToString("HH:mm")
                         });
                         break;
-                    case CallDialogAction.EnergyProvider:
+                    case CallDialogAction.EnergyServiceProviderRequest:
                         await RealmService.Bridge.OperationSendSupporterPostAsync(window.SelectedOperation.Id, "energyprovider");
                         Messages.Add(new Textbubble
                         {

@@ -168,7 +168,7 @@ public class RadioViewModel : BaseViewModel, IDisposable
                 var textCommandcenter = (RadiogroupTextCommandcenter)obj;
                 if (textCommandcenter == RadiogroupTextCommandcenter.CallUnit)
                     await CallUnitByTextAsync();
-                else if (textCommandcenter == RadiogroupTextCommandcenter.Free && string.IsNullOrWhiteSpace(CustomText))
+                else if (textCommandcenter == RadiogroupTextCommandcenter.Text && string.IsNullOrWhiteSpace(CustomText))
                 {
                     ShowPopupCustomText = !ShowPopupCustomText;
                 }
@@ -178,7 +178,7 @@ public class RadioViewModel : BaseViewModel, IDisposable
                     await realmService.Bridge.RadiogroupPostAsync(radiogroup.Id, textCommandcenter, 0, CustomText);
                     // The box is cleared and the popup closed only after the post succeeds, so a
                     // failed send keeps the typed text.
-                    if (textCommandcenter == RadiogroupTextCommandcenter.Free)
+                    if (textCommandcenter == RadiogroupTextCommandcenter.Text)
                     {
                         CustomText = "";
                         ShowPopupCustomText = false;

@@ -9,6 +9,7 @@ using com.SIMDispatcher.Client.Wpf.Services;
 using com.SIMDispatcher.Shared.Models;
 using com.SIMDispatcher.Shared.Services;
 using MapControl;
+using Location = MapControl.Location;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Syncfusion.Windows.Shared;
@@ -80,7 +81,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 							{
 								if (text == "RemoveFromSuggestion")
 								{
-									await realmService.SessionHubNotifyAboutUnitsInSuggestionAsync(new int[1] { vehicle.Unit.Id }, isInSuggestion: false);
+									await realmService.SessionHubNotifyAboutUnitsInSuggestionAsync(new int[1] { vehicle.Unit.Id }, inSuggestion: false);
 								}
 							}
 							else

@@ -135,7 +135,7 @@ public partial class GeneralView : Page
             // are decoded or encoded.
             if (imageBytes.Length > 2_097_152)
             {
-                Helpers.Toast.Show(Errorcode.FileToBig.GetDisplayDescription(), "Fehler", isError: true);
+                Helpers.Toast.Show(Errorcode.FileToLarge.GetDisplayDescription(), "Fehler", error: true);
                 return;
             }
 
@@ -156,7 +156,7 @@ public partial class GeneralView : Page
                 Helpers.Toast.Show(
                     $"Das Bild muss {requiredWidth} Pixel breit und {requiredHeight} Pixel hoch sein.",
                     "Fehler",
-                    isError: true);
+                    error: true);
                 return;
             }
 
@@ -166,7 +166,7 @@ public partial class GeneralView : Page
         }
         catch (ClientError ex)
         {
-            Helpers.Toast.Show(ex.Message, "Fehler", isError: true);
+            Helpers.Toast.Show(ex.Message, "Fehler", error: true);
         }
         catch (Exception ex)
         {

@@ -7,6 +7,7 @@ using com.SIMDispatcher.Client.Wpf.ViewModels.Admin;
 using com.SIMDispatcher.Shared;
 using com.SIMDispatcher.Shared.Models;
 using MapControl;
+using Location = MapControl.Location;
 using Syncfusion.UI.Xaml.Grid;
 
 namespace com.SIMDispatcher.Client.Wpf.Views.Admin;

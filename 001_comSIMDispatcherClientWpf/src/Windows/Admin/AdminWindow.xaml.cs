@@ -51,7 +51,7 @@ public partial class AdminWindow
         }
         catch (ClientError ex)
         {
-            Toast.Show(ex.Message, title: "Fehler", isError: true);
+            Toast.Show(ex.Message, title: "Fehler", error: true);
         }
         catch (Exception ex)
         {

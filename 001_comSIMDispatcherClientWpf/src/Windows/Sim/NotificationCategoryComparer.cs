@@ -18,17 +18,17 @@ public class NotificationCategoryComparer : IComparer<object>, ISortDirection
         if (x is not Notification first) return 0;
         if (y is not Notification second) return 0;
 
-        if (first.Category == NotificationCateory.Important && second.Category != NotificationCateory.Important)
+        if (first.Category == NotificationCateory.SpeakingRequest && second.Category != NotificationCateory.SpeakingRequest)
             return -1;
-        if (second.Category == NotificationCateory.Important && first.Category != NotificationCateory.Important)
+        if (second.Category == NotificationCateory.SpeakingRequest && first.Category != NotificationCateory.SpeakingRequest)
             return 1;
-        if (first.Category != NotificationCateory.Important && first.CreatedOn > second.CreatedOn)
+        if (first.Category != NotificationCateory.SpeakingRequest && first.CreatedOn > second.CreatedOn)
             return -1;
-        if (first.Category != NotificationCateory.Important && first.CreatedOn < second.CreatedOn)
+        if (first.Category != NotificationCateory.SpeakingRequest && first.CreatedOn < second.CreatedOn)
             return 1;
-        if (second.Category != NotificationCateory.Important && second.CreatedOn > first.CreatedOn)
+        if (second.Category != NotificationCateory.SpeakingRequest && second.CreatedOn > first.CreatedOn)
             return 1;
-        if (second.Category != NotificationCateory.Important && second.CreatedOn < first.CreatedOn)
+        if (second.Category != NotificationCateory.SpeakingRequest && second.CreatedOn < first.CreatedOn)
             return -1;
 
         return 0;

@@ -61,7 +61,7 @@ public partial class RessourcesWindow : Window
 
         // The item leaves the local list only after the sender has accepted it; if the call
         // throws, it stays listed.
-        await viewModel.Sender!.AddToSuggestionAsync(suggestedRessource);
+        await viewModel.Sender!.AddToSuggestionAsync([suggestedRessource]);
 
         viewModel.SuggestedRessources.Remove(suggestedRessource);
     }
