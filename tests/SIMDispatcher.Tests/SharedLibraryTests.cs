@@ -62,7 +62,7 @@ public class EnumDisplayTests
         Assert.Equal(new[] { SessionAccess.Private, SessionAccess.Friends, SessionAccess.Public }, lists.SessionAccesses);
         Assert.Equal(21, lists.CommandcenterCategories.Count);
         Assert.Equal(12, lists.CommandcenterOptions.Count);
-        Assert.Equal(31, lists.UnitCategories.Count);
+        Assert.Equal(33, lists.UnitCategories.Count);
     }
 }
 
