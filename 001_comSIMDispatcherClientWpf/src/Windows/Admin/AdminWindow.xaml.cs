@@ -5,7 +5,6 @@ using com.SIMDispatcher.Client.Wpf.Helpers;
 using com.SIMDispatcher.Client.Wpf.Models;
 using com.SIMDispatcher.Client.Wpf.Services;
 using com.SIMDispatcher.Client.Wpf.ViewModels.Admin;
-using com.SIMDispatcher.Shared.Enums;
 using com.SIMDispatcher.Shared.Models;
 using com.SIMDispatcher.Shared.Services;
 using Microsoft.Extensions.DependencyInjection;
