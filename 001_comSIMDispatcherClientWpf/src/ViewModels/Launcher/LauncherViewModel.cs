@@ -67,10 +67,13 @@ public class LauncherViewModel : BaseViewModel
         SettingsView = settingsView;
         CommandcentersView = commandcentersView;
         LoginView = loginView;
-        logonService.LoggedIn += LogonService_LoggedIn;
-        // LoggedOut shares the LoggedIn handler on purpose: the handler reads logonService.User
-        // and, when it is null, clears friends and requests and closes the friends popup.
-        logonService.LoggedOut += LogonService_LoggedIn;
+        // Logon events can arrive off the UI thread (token refresh timer), so the handler runs
+        // through the dispatcher. LoggedOut shares the LoggedIn handler on purpose: the handler
+        // reads logonService.User and, when it is null, clears friends and requests and closes the
+        // friends popup.
+        logonService.LoggedIn += (sender, e) => Application.Current.Dispatcher.BeginInvoke(() => LogonService_LoggedIn(sender, e));
+        logonService.LoggedOut += (sender, e) => Application.Current.Dispatcher.BeginInvoke(() => LogonService_LoggedIn(sender, e));
+        logonService.ConnectionStateChanged += (_, args) => ConnectionLost = args.IsDisconnected;
         logonService.ReceivedFriendrequest += LogonService_ReceivedFriendrequest;
         logonService.ReceivedFriendrequestDelete += LogonService_ReceivedFriendrequestDelete;
         logonService.ReceivedFriend += LogonService_ReceivedFriend;

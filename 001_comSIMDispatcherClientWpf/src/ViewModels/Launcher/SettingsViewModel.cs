@@ -12,6 +12,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher
     using ReactiveUI;
     using ReactiveUI.Fody.Helpers;
     using Shared.Models;
+    using Syncfusion.Windows.Shared;
 
     /// <summary>
     /// This view model backs the settings screen. User and UserSettings are taken from the logon
@@ -74,6 +75,31 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher
         [Reactive] public string CreatePersonalAccessTokenDescription { get; set; }
 
         [Reactive] public int CreatePersonalAccessTokenDaysValid { get; set; }
+
+        public SettingsViewModel(Shared.Services.LogonService logonService, Services.SoundService soundService)
+        {
+            _logonService = logonService;
+            this.soundService = soundService;
+            PersonalAccessTokens = [];
+            CreatePersonalAccessTokenDaysValid = 1;
+            _logonService.LoggedIn += LogonService_LoggedInOut;
+            _logonService.LoggedOut += LogonService_LoggedInOut;
+            this.WhenAnyValue(x => x.SelectedIndexSound).Subscribe(SelectedIndexSoundChanged);
+            RefreshCommand = new DelegateCommand<object>(Refresh, CanExecute);
+            CommandPlaySoundfile = new DelegateCommand<object>(PlaySoundfile, CanExecute);
+            CommandRemoveSoundfile = new DelegateCommand<object>(RemoveSoundfile, CanExecute);
+            ResetOperationsListLayoutCommand = new DelegateCommand<object>(ResetOperationsListLayout, CanExecute);
+            CommandSetSoundfile = new DelegateCommand<object>(SetSoundfile, CanExecute);
+            ShopCommand = new DelegateCommand<object>(OpenShop, CanExecute);
+            GamekeyCommand = new DelegateCommand<object>(Gamekey, CanExecute);
+            ChangePasswordCommand = new DelegateCommand<object>(ChangePassword, CanExecute);
+            SaveCommand = new DelegateCommand<object>(Save, CanExecute);
+            ToggleEditModeCommand = new DelegateCommand<object>(ToggleEditMode, CanExecute);
+            ToggleChangePasswordModeCommand = new DelegateCommand<object>(ToggleChangePasswordMode, CanExecute);
+            ToggleCreateTokenModeCommand = new DelegateCommand<object>(ToggleCreateTokenMode, CanExecute);
+            CreatePersonalAccessTokenCommand = new DelegateCommand<object>(CreatePersonalAccessToken, CanExecute);
+            RevokePersonalAccessTokenCommand = new DelegateCommand<object>(RevokePersonalAccessToken, CanExecute);
+        }
 
         private void ToggleCreateTokenMode(object obj)
         {

@@ -19,6 +19,7 @@ public partial class CommandcentersView
 
         // The new-session popup closes whenever a session is requested, from whatever source.
         logonService.RequestedNewSession += LogonService_RequestedNewSession;
+        Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
 
         InitializeComponent();
     }

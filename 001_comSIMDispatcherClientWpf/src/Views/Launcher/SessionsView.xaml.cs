@@ -10,6 +10,7 @@ public partial class SessionsView
     {
         // The view has no behaviour beyond binding to its view model.
         DataContext = viewModel;
+        Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
         InitializeComponent();
     }
 }

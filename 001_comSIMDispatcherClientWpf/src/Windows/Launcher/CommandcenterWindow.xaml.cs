@@ -23,6 +23,7 @@ public partial class CommandcenterWindow : Window
 
     // The window closes itself once a new session is requested through the logon service.
     logonService.RequestedNewSession += LogonService_RequestedNewSession;
+    Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
 
     InitializeComponent();
   }

@@ -18,6 +18,7 @@ public partial class EulaWindow : Window
         // model.
         viewModel.EulaAccepted += ViewModel_EulaAccepted;
         viewModel.EulaDeclined += ViewModel_EulaDeclined;
+        Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
 
         InitializeComponent();
     }

@@ -32,6 +32,7 @@ public partial class LauncherWindow : Window
             WindowState = WindowState.Maximized;
         
         logonService.RequestedNewSession += LogonService_RequestedNewSession;
+        Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
     }
     
     #endregion
