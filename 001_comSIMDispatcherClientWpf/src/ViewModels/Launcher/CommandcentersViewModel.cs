@@ -332,9 +332,11 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher
 				}
 				if (selectStateId.HasValue)
 				{
-					// If the saved id is not among this country's states, SelectedState becomes
-					// null and Load does nothing.
+					// The saved id applies to the first load only, so a later change of country
+					// selects that country's first state. If the saved id is not among this
+					// country's states, SelectedState becomes null and Load does nothing.
 					SelectedState = States.FirstOrDefault((AddressState x) => x.StateId == selectStateId.Value);
+					selectStateId = null;
 				}
 				else if (States.Count > 0)
 				{
