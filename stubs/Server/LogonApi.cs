@@ -40,9 +40,24 @@ public static class LogonApi
             return NewLogin(store, user);
         }).AllowAnonymous();
         api.MapGet("account/useraccesstoken", (HttpContext ctx) => NewLogin(store, Me(ctx)));
-        api.MapGet("account/password/forgot", (string? email) => Results.Ok()).AllowAnonymous();
-        // No reset mail is ever sent, so no reset code is valid.
-        api.MapPost("account/password/recover", (string? email, string? password, string? passwordResetCode) => { throw BadRequest(Errorcode.PasswordResetCodeInvalid); }).AllowAnonymous();
+        // No mail is sent: the code the reset mail would carry is kept in the store. The answer is
+        // the same for unknown addresses.
+        api.MapGet("account/password/forgot", (string? email) =>
+        {
+            var user = store.Users.FirstOrDefault(u => Same(u.Email, email));
+            if (user != null)
+            {
+                store.PasswordResetCodes[user.Id] = Random.Shared.Next(100000, 1000000).ToString();
+            }
+        }).AllowAnonymous();
+        api.MapPost("account/password/recover", (string? email, string? password, string? passwordResetCode) =>
+        {
+            var user = store.Users.FirstOrDefault(u => Same(u.Email, email));
+            RefuseIf(user == null || string.IsNullOrWhiteSpace(passwordResetCode) || store.PasswordResetCodes.GetValueOrDefault(user.Id) != passwordResetCode, BadRequest(Errorcode.PasswordResetCodeInvalid));
+            RefuseIf(string.IsNullOrWhiteSpace(password), BadRequest(Errorcode.RequestIncomplete));
+            store.PasswordResetCodes.Remove(user.Id);
+            store.Passwords[user.Id] = password;
+        }).AllowAnonymous();
         api.MapPost("account", (HttpContext ctx, string? email, string? firstName, string? lastName, string? username, string? oldPassword, string? newPassword) =>
         {
             var me = Me(ctx);
@@ -71,8 +86,9 @@ public static class LogonApi
         api.MapDelete("account/personalaccesstoken/{id:int}", (HttpContext ctx, int id) => Found(store.PersonalAccessTokens.FirstOrDefault(t => t.Id == id && t.UserId == Me(ctx).Id)).IsRevoked = true);
         api.MapPost("account/trial", (string? hardwareId) => false);
 
-        // Address lookups: this stand-in has no address data.
-        api.MapGet("address/states", (Country country) => new List<AddressState>());
+        // Address lookups: only the states of Germany, Austria and Switzerland (the launcher lists
+        // commandcenters only once a state is selected); no communes, cities or addresses.
+        api.MapGet("address/states", (Country country) => States.Where(s => s.Country == country).ToList());
         api.MapGet("address/communes", (int stateId) => new List<AddressCommune>());
         api.MapGet("address/cities", (int communeId) => new List<AddressCity>());
         api.MapGet("address/districts", (int cityId) => new List<AddressDistrict>());
@@ -89,6 +105,16 @@ public static class LogonApi
         MapSessions(api, store, push);
         MapBackend(api, store);
     }
+
+    private static readonly List<AddressState> States =
+    [
+        .. new (Country Country, string Names)[]
+        {
+            (Country.Germany, "Baden-Württemberg,Bayern,Berlin,Brandenburg,Bremen,Hamburg,Hessen,Mecklenburg-Vorpommern,Niedersachsen,Nordrhein-Westfalen,Rheinland-Pfalz,Saarland,Sachsen,Sachsen-Anhalt,Schleswig-Holstein,Thüringen"),
+            (Country.Austria, "Burgenland,Kärnten,Niederösterreich,Oberösterreich,Salzburg,Steiermark,Tirol,Vorarlberg,Wien"),
+            (Country.Switzerland, "Aargau,Appenzell Ausserrhoden,Appenzell Innerrhoden,Basel-Landschaft,Basel-Stadt,Bern,Freiburg,Genf,Glarus,Graubünden,Jura,Luzern,Neuenburg,Nidwalden,Obwalden,Schaffhausen,Schwyz,Solothurn,St. Gallen,Tessin,Thurgau,Uri,Waadt,Wallis,Zug,Zürich"),
+        }.SelectMany(c => c.Names.Split(',').Select(name => (c.Country, Name: name))).Select((s, i) => new AddressState { Country = s.Country, StateId = i + 1, StateName = s.Name })
+    ];
 
     private static LoginResult NewLogin(Store store, User user)
     {
@@ -133,7 +159,8 @@ public static class LogonApi
         });
         api.MapGet("commandcenter/index", (HttpContext ctx, int? page, int? itemsPerPage, string? searchTerms, string? state, bool? onlyRecommended, bool? onlyWithAdminRights) =>
         {
-            // "state" is a state name; this stand-in has no address data, so it does not filter.
+            // "state" is a state name; commandcenters made in the launcher have no state, so it
+            // does not filter.
             var me = Me(ctx);
             var found = store.Commandcenters.Where(c => c.IsPublic || c.OwnerUserId == me.Id || store.Admins.Any(a => a.CommandcenterId == c.Id && a.UserId == me.Id))
                 .Where(c => string.IsNullOrWhiteSpace(searchTerms) || (c.Name ?? "").Contains(searchTerms, StringComparison.OrdinalIgnoreCase))

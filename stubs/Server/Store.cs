@@ -22,6 +22,8 @@ public class Store
     public Dictionary<string, int> Tokens { get; } = [];
     /// <summary>User id → number of open /hubs/user connections.</summary>
     public Dictionary<int, int> Online { get; } = [];
+    /// <summary>User id → the code the password reset mail would carry (no mail is sent).</summary>
+    public Dictionary<int, string> PasswordResetCodes { get; } = [];
     public Dictionary<int, UserSettings> Settings { get; } = [];
     public List<PersonalAccessToken> PersonalAccessTokens { get; } = [];
     public List<UserReport> Reports { get; } = [];

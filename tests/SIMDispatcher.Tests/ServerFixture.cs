@@ -60,6 +60,44 @@ public sealed class ServerFixture : IAsyncLifetime
         return player;
     }
 
+    /// <summary>Another client of an existing account, logged in as LoginViewModel.Signin does
+    /// (LoggedIn comes after the settings are loaded).</summary>
+    public async Task<Player> SignInAsync(string username, string password)
+    {
+        var player = Player.Create(LogonPort, username);
+        await player.BroadcastHubConnectedAsync();
+        var loggedIn = Signal(out var set);
+        player.Logon.LoggedIn += (_, _) => set();
+        await player.Logon.LoginAsync(username, password);
+        await loggedIn;
+        return player;
+    }
+
+    /// <summary>Reads the server's own state under its gate: for what the server tells a user
+    /// only outside the API (a mail) or records without answering.</summary>
+    public async Task<T> ReadStoreAsync<T>(Func<Store, T> read)
+    {
+        await Store.Gate.WaitAsync();
+        try
+        {
+            return read(Store);
+        }
+        finally
+        {
+            Store.Gate.Release();
+        }
+    }
+
+    /// <summary>A loopback port nothing listens on (a server that is down).</summary>
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     /// <summary>Only a test may give a licence: it sets the flag on the server's own user.</summary>
     public async Task GrantFullversionAsync(Player player)
     {
