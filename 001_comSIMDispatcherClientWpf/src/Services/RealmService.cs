@@ -439,10 +439,11 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 						}
 						// Any call connected to my workplace becomes the active call, even a
 						// dissolved one. The following check then clears it, so the order of these
-						// two blocks matters.
+						// two blocks matters. The listed instance is used, so a push for the call
+						// that is already active changes nothing.
 						if (x.WorkplaceConnectedNumber == MyWorkplace.Number)
 						{
-							IncomingCallActive = x;
+							IncomingCallActive = IncomingCalls.Single(y => y.Id == x.Id);
 						}
 						if (IncomingCallActive?.Id == x.Id)
 						{

@@ -168,6 +168,8 @@ public class PhoneViewModel : BaseViewModel, IDisposable
     {
         if (outgoingCall == null)
         {
+            // A busy or unreachable call keeps its tone looping until the call ends.
+            soundService.DialStop();
             ActiveCall = null;
             IsDialing = false;
             if (logonService.UserSettings.ClearPhoneMessagesOnCallEnd)

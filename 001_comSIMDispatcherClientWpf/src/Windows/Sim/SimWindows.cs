@@ -224,6 +224,7 @@ namespace com.SIMDispatcher.Client.Wpf.Windows.Sim
             viewModel.WindowsClosed += ViewModel_WindowsClosed;
             viewModel.IntercomMessages.CollectionChanged += IntercomMessages_CollectionChanged;
             viewModel.OverviewWindow = this;
+            Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
 
             InitializeComponent();
         }
