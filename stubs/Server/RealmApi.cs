@@ -150,10 +150,15 @@ public static class RealmApi
             return workplace;
         });
         api.MapPost("workplace/ping", (HttpContext ctx) => MyWorkplace(ctx).LastPingUtcOn = DateTime.UtcNow);
+        // A workplace that is already gone (kicked) is no error, so the client can still leave.
         api.MapDelete("workplace", async (HttpContext ctx) =>
         {
-            var (_, session, realm) = Joined(ctx);
-            var workplace = MyWorkplace(ctx);
+            var (me, session, realm) = Joined(ctx);
+            var workplace = realm.Workplaces.FirstOrDefault(w => w.UserId == me.Id);
+            if (workplace == null)
+            {
+                return;
+            }
             realm.Workplaces.Remove(workplace);
             await push.ToSessionAsync(session.Id, "Push_WorkplaceDelete", workplace.Number, false, false);
         });
@@ -166,7 +171,8 @@ public static class RealmApi
             await push.ToSessionAsync(session.Id, "Push_WorkplaceDelete", workplaceNumber, true, false);
         });
 
-        // Phone. An accepted call is bound to the caller's workplace; on hold it is free again.
+        // Phone. An accepted call is bound to the caller's workplace and stays so while on hold;
+        // hold toggles, as the client's HoldCall is the only way back from hold.
         api.MapPost("incomingcall/accept/{incomingCallId:int}", async (HttpContext ctx, int incomingCallId) =>
         {
             var (_, session, realm) = Joined(ctx);
@@ -182,7 +188,7 @@ public static class RealmApi
             var (_, session, realm) = Joined(ctx);
             var number = MyWorkplace(ctx).Number;
             var call = Found(realm.IncomingCalls.FirstOrDefault(c => c.WorkplaceConnectedNumber == number), Errorcode.IncomingCallNotFound);
-            (call.State, call.WasOnHold, call.WorkplaceConnectedNumber) = (CallState.Hold, true, 0);
+            (call.State, call.WasOnHold) = (call.State == CallState.Hold ? CallState.Accept : CallState.Hold, true);
             await push.ToSessionAsync(session.Id, "Push_IncomingCall", call);
         });
         api.MapPost("incomingcall/disconnect", async (HttpContext ctx) =>

@@ -129,11 +129,29 @@ public sealed class ServerFixture : IAsyncLifetime
         var created = Signal<Session>(out var set);
         player.Logon.ReceivedSession += (_, e) => set(e.Session);
         await player.Logon.CreateNewSessionAsync(cc, 1, 0, new DateTime(2024, 5, 1, 8, 0, 0));
-        var session = player.Session = await created;
+        var session = await created;
         await bridge.SessionJoinPostAsync(session.Id);
+        await OpenRealmAsync(player, session.Id);
+        return player;
+    }
 
-        // As RealmService.InitializeAsync and StartRealmtimeSyncAsync do it.
-        session = player.Session = (await bridge.SessionGetAsync(session.Id))!;
+    /// <summary>A second licensed player in the host's session: the host opens it to everyone
+    /// (OverviewViewModel's SessionAccess setter), the player joins it from the session list
+    /// (SessionsViewModel.OpenSession) and opens the realm as RealmService does.</summary>
+    public async Task<Player> JoinSessionAsync(Player host)
+    {
+        await host.Realm.GamePostAsync(access: SessionAccess.Public);
+        var player = await LoginAsync();
+        await GrantFullversionAsync(player);
+        await player.Logon.Bridge.SessionJoinPostAsync(host.Session.Id);
+        await OpenRealmAsync(player, host.Session.Id);
+        return player;
+    }
+
+    /// <summary>As RealmService.InitializeAsync and StartRealmtimeSyncAsync do it.</summary>
+    private static async Task OpenRealmAsync(Player player, int sessionId)
+    {
+        var session = player.Session = (await player.Logon.Bridge.SessionGetAsync(sessionId))!;
         player.Realm = new RealmBridge(new RestService(), player.Logon);
         player.Realm.Initialize(session.RealmIsSsl ? $"https://{session.RealmHostname}/api" : $"http://{session.RealmHostname}/api");
         player.Realm.PatchHeader("Accept-Language", player.Logon.Language);
@@ -145,7 +163,6 @@ public sealed class ServerFixture : IAsyncLifetime
             })
             .Build();
         await player.Hub.StartAsync();
-        return player;
     }
 
     /// <summary>A task that completes when set is called (or fails after the timeout).</summary>

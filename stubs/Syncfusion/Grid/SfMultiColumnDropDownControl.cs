@@ -1,7 +1,8 @@
 // Stand-in for Syncfusion's SfMultiColumnDropDownControl (Syncfusion WPF controls are not available
 // here): an editable WPF ComboBox showing the DisplayMember of its items, which narrows its list to
 // the items FilterRecord accepts for the typed text (SearchText) and raises SelectionChanged with
-// the selected item.
+// the selected item. Its SelectedItem may be an object that is not in the list (it is then shown as
+// text) and changes only by a pick or by its binding.
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
@@ -17,7 +18,12 @@ public class SfMultiColumnDropDownControl : ComboBox
     public new static readonly RoutedEvent SelectionChangedEvent = EventManager.RegisterRoutedEvent("SelectionChanged",
         RoutingStrategy.Direct, typeof(EventHandler<SelectionChangedEventArgs>), typeof(SfMultiColumnDropDownControl));
 
+    public new static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object),
+        typeof(SfMultiColumnDropDownControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+            (d, e) => ((SfMultiColumnDropDownControl)d).ShowSelectedItem(e.NewValue)));
+
     private ListCollectionView view;
+    private bool showing;
 
     public SfMultiColumnDropDownControl()
     {
@@ -31,6 +37,8 @@ public class SfMultiColumnDropDownControl : ComboBox
         add => AddHandler(SelectionChangedEvent, value);
         remove => RemoveHandler(SelectionChangedEvent, value);
     }
+
+    public new object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
 
     public string DisplayMember
     {
@@ -67,7 +75,19 @@ public class SfMultiColumnDropDownControl : ComboBox
     protected override void OnSelectionChanged(System.Windows.Controls.SelectionChangedEventArgs e)
     {
         base.OnSelectionChanged(e);
+        if (showing || base.SelectedItem == null)
+            return;
+        SetCurrentValue(SelectedItemProperty, base.SelectedItem);
         RaiseEvent(new SelectionChangedEventArgs(SelectedItem) { RoutedEvent = SelectionChangedEvent });
+    }
+
+    private void ShowSelectedItem(object item)
+    {
+        showing = true;
+        base.SelectedItem = item;
+        if (base.SelectedItem == null)
+            Text = item == null ? string.Empty : DisplayText(item);
+        showing = false;
     }
 
     private void OnEditTextChanged(object sender, TextChangedEventArgs e)
