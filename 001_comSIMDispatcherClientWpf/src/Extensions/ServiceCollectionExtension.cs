@@ -87,6 +87,8 @@ namespace com.SIMDispatcher.Client.Wpf.Extensions
                 options.ServerSsl = (!testEnvironment);
                 // Server messages are requested in German.
                 options.Language = "de-DE";
+                // Development geocodes with the realm of the local stand-in server.
+                options.GeocodingApiUri = (testEnvironment) ? "http://localhost:5003/api" : "https://api.server.example:1120/api";
             });
             collection.AddTransient<IRealmBridge, RealmBridge>();
             // Scoped services resolved from the root provider behave as one shared instance,

@@ -14,4 +14,8 @@ public class LogonOptions
     /// Appended to the server URI; "/user" and "/broadcast" are then added to it for the two hubs.
     /// </summary>
     public string ServerHubPath { get; set; }
+    /// <summary>
+    /// API address of the realm server the admin area geocodes with.
+    /// </summary>
+    public string GeocodingApiUri { get; set; }
 }

@@ -8,10 +8,12 @@ using com.SIMDispatcher.Client.Wpf.Windows.Global;
 using com.SIMDispatcher.Shared.Extensions;
 using com.SIMDispatcher.Shared.Helpers;
 using com.SIMDispatcher.Shared.Models;
+using com.SIMDispatcher.Shared.Options;
 using com.SIMDispatcher.Shared.Services;
 using MapControl;
 using Location = MapControl.Location;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using Ookii.Dialogs.Wpf;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
@@ -171,7 +173,7 @@ public class AdminViewModel : BaseViewModel
     [Reactive] public bool IsOpenNewStatuspage { get; set; }
     #endregion
 
-    public AdminViewModel(LogonService logonService, IRestService restServiceR1)
+    public AdminViewModel(LogonService logonService, IRestService restServiceR1, IOptions<LogonOptions> logonOptions)
     {
         this.logonService = logonService;
         this.restServiceR1 = restServiceR1;
@@ -179,7 +181,7 @@ public class AdminViewModel : BaseViewModel
         // The handler keeps restServiceR1's Authorization header in step with the logon service.
         logonService.AuthHeaderChanged += LogonService_AuthHeaderChanged;
 
-        restServiceR1.Initialize("https://api.server.example:1120/api");
+        restServiceR1.Initialize(logonOptions.Value.GeocodingApiUri);
         // The geocoding client uses its own headers, so the bearer token is set here and refreshed
         // through AuthHeaderChanged.
         restServiceR1.PatchHeader("Authorization", "Bearer " + this.logonService.BearerToken);
@@ -405,7 +407,13 @@ public class AdminViewModel : BaseViewModel
                 FrameContent.Navigate(areaView);
                 break;
             case "Units":
-                unitsView ??= new UnitsView(this);
+                // As with the POI view, the unit events are subscribed only when the view is created.
+                if (unitsView == null)
+                {
+                    unitsView = new UnitsView(this);
+                    unitsView.UnitChanged += (sender, _) => SelectionChanged((Unit)sender);
+                    unitsView.UnitDeleted += UnitsView_UnitDeleted;
+                }
                 FrameContent.Navigate(unitsView);
                 break;
             case "Pois":
@@ -1200,12 +1208,15 @@ public class AdminViewModel : BaseViewModel
 
     private async void AdminRemoveFriend(object obj)
     {
-        // The admin to remove comes from the command parameter, not from a selected property.
-        if (obj is not CommandcenterAdmin admin || IsProcessing) return;
+        // The admins to remove come from the command parameter, not from a selected property: one
+        // admin, or the rows deleted in the grid.
+        List<CommandcenterAdmin> admins = obj is List<object> records ? records.OfType<CommandcenterAdmin>().ToList() : obj is CommandcenterAdmin admin ? [admin] : [];
+        if (admins.Count == 0 || IsProcessing) return;
         try
         {
             IsProcessing = true;
-            await logonService.Bridge.CommandcenterAdminDeleteAsync(Commandcenter.Id, admin.UserId);
+            foreach (CommandcenterAdmin item in admins)
+                await logonService.Bridge.CommandcenterAdminDeleteAsync(Commandcenter.Id, item.UserId);
             Admins.Clear();
             foreach (CommandcenterAdmin item in await logonService.Bridge.CommandcenterAdminGetAsync(Commandcenter.Id))
                 Admins.Add(item);
@@ -1442,6 +1453,27 @@ public class AdminViewModel : BaseViewModel
         PoiMapLocation.Add(new Location(e.Location.Latitude, e.Location.Longitude));
         if (!changedPoi.Contains(SelectedPoi))
             changedPoi.Add(SelectedPoi);
+    }
+
+    /// <summary>
+    /// A unit removed from the grid is deleted on the server too.
+    /// </summary>
+    private async void UnitsView_UnitDeleted(object sender, EventArgs e)
+    {
+        if (sender is not Unit unit) return;
+        try
+        {
+            await logonService.Bridge.UnitDeleteAsync(Commandcenter.Id, unit.Id);
+            changedUnits.Remove(unit);
+        }
+        catch (ClientError ex)
+        {
+            Toast.Show(ex.Message, "Fehler", true);
+        }
+        catch (Exception ex)
+        {
+            logonService.HandleException(ex);
+        }
     }
 
     private async void RemoveReviews(object obj)

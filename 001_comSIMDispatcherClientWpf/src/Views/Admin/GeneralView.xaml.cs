@@ -48,12 +48,8 @@ public partial class GeneralView : Page
         // no admin is removed.
         if (!(e.Items is List<object> itemRecords)) { return; }
 
-        foreach (var itemRecord in itemRecords)
-        {
-            // Each deleted grid row is removed as its own command call, so deleting several rows
-            // runs the command once per row.
-            viewModel.CommandAdminRemoveFriend.Execute(itemRecord);
-        }
+        // All deleted rows go to one command call, which removes them one after the other.
+        viewModel.CommandAdminRemoveFriend.Execute(itemRecords);
     }
 
     private void ButtonRemoveRatings_OnClick(object sender, RoutedEventArgs e)

@@ -31,6 +31,7 @@ public partial class AdminWindow
         // Deleting the command centre closes the window, since it no longer has anything to edit.
         viewModel.CommandcenterDeleted += ViewModel_CommandcenterDeleted;
         InitializeComponent(); 
+        viewModel.Navigate("General");
     }
 
     private void ViewModel_CommandcenterDeleted(object sender, EventArgs e)
