@@ -86,13 +86,18 @@ public static class LogonApi
         api.MapDelete("account/personalaccesstoken/{id:int}", (HttpContext ctx, int id) => Found(store.PersonalAccessTokens.FirstOrDefault(t => t.Id == id && t.UserId == Me(ctx).Id)).IsRevoked = true);
         api.MapPost("account/trial", (string? hardwareId) => false);
 
-        // Address lookups: only the states of Germany, Austria and Switzerland (the launcher lists
-        // commandcenters only once a state is selected); no communes, cities or addresses.
+        // Address lookups: the states of Germany, Austria and Switzerland (the launcher lists
+        // commandcenters only once a state is selected); below them only Berlin is filled in (one
+        // commune, city, district and street), so the admin window can add an area.
         api.MapGet("address/states", (Country country) => States.Where(s => s.Country == country).ToList());
-        api.MapGet("address/communes", (int stateId) => new List<AddressCommune>());
-        api.MapGet("address/cities", (int communeId) => new List<AddressCity>());
-        api.MapGet("address/districts", (int cityId) => new List<AddressDistrict>());
-        api.MapGet("address/addresses", (int districtId) => new List<Address>());
+        api.MapGet("address/communes", (int stateId) => Addresses.Where(a => a.StateId == stateId).DistinctBy(a => a.CommuneId).Select(a => new AddressCommune { Country = a.Country, StateId = a.StateId, StateName = a.StateName, CommuneId = a.CommuneId, CommuneName = a.CommuneName }).ToList());
+        api.MapGet("address/cities", (int communeId) => Addresses.Where(a => a.CommuneId == communeId).DistinctBy(a => a.CityId).Select(a => new AddressCity { Country = a.Country, StateId = a.StateId, StateName = a.StateName, CommuneId = a.CommuneId, CommuneName = a.CommuneName, CityId = a.CityId, CityName = a.CityName }).ToList());
+        api.MapGet("address/districts", (int cityId) => Addresses.Where(a => a.CityId == cityId).DistinctBy(a => a.DistrictId).Select(a => new AddressDistrict
+        {
+            Country = a.Country, StateId = a.StateId, StateName = a.StateName, CommuneId = a.CommuneId, CommuneName = a.CommuneName, CityId = a.CityId, CityName = a.CityName,
+            DistrictId = a.DistrictId, DistrictName = a.DistrictName, DistrictZip = a.DistrictZip, DistrictLat = a.DistrictLat, DistrictLng = a.DistrictLng, DistrictPhonePrefix = a.DistrictPhonePrefix
+        }).ToList());
+        api.MapGet("address/addresses", (int districtId) => Addresses.Where(a => a.DistrictId == districtId).ToList());
 
         MapCommandcenters(api, store);
         MapContent(api, store, "keyword", store.Keywords, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
@@ -114,6 +119,16 @@ public static class LogonApi
             (Country.Austria, "Burgenland,Kärnten,Niederösterreich,Oberösterreich,Salzburg,Steiermark,Tirol,Vorarlberg,Wien"),
             (Country.Switzerland, "Aargau,Appenzell Ausserrhoden,Appenzell Innerrhoden,Basel-Landschaft,Basel-Stadt,Bern,Freiburg,Genf,Glarus,Graubünden,Jura,Luzern,Neuenburg,Nidwalden,Obwalden,Schaffhausen,Schwyz,Solothurn,St. Gallen,Tessin,Thurgau,Uri,Waadt,Wallis,Zug,Zürich"),
         }.SelectMany(c => c.Names.Split(',').Select(name => (c.Country, Name: name))).Select((s, i) => new AddressState { Country = s.Country, StateId = i + 1, StateName = s.Name })
+    ];
+
+    /// <summary>The streets below the states (each carries its district, city and commune).</summary>
+    private static readonly List<Address> Addresses =
+    [
+        new Address
+        {
+            Country = Country.Germany, StateId = States.Single(s => s.StateName == "Berlin").StateId, StateName = "Berlin", CommuneId = 1, CommuneName = "Berlin", CityId = 1, CityName = "Berlin",
+            DistrictId = 1, DistrictName = "Mitte", DistrictZip = "10117", DistrictLat = 52.52, DistrictLng = 13.405, DistrictPhonePrefix = "030", Id = 1, Street = "Unter den Linden"
+        },
     ];
 
     private static LoginResult NewLogin(Store store, User user)
@@ -146,7 +161,8 @@ public static class LogonApi
         api.MapPost("commandcenter/{commandcenterId:int}", (HttpContext ctx, int commandcenterId, [FromBody] Commandcenter commandcenter) =>
         {
             var old = Editable(store, Me(ctx), commandcenterId);
-            (commandcenter.Id, commandcenter.OwnerUserId, commandcenter.CreatedOn, commandcenter.ChangedOn) = (old.Id, old.OwnerUserId, old.CreatedOn, old.ChangedOn);
+            // The contributors (owner and co-admins) follow the admin routes, not the posted body.
+            (commandcenter.Id, commandcenter.OwnerUserId, commandcenter.CreatedOn, commandcenter.ChangedOn, commandcenter.ContributionUsers) = (old.Id, old.OwnerUserId, old.CreatedOn, old.ChangedOn, old.ContributionUsers);
             commandcenter.Options ??= [];
             commandcenter.Areas ??= [];
             store.Commandcenters[store.Commandcenters.IndexOf(old)] = commandcenter;
@@ -177,7 +193,12 @@ public static class LogonApi
             return list;
         });
         api.MapGet("commandcenter/spotlight", () => store.Commandcenters.FirstOrDefault(c => c.IsPublic && c.IsRecommended));
-        api.MapGet("commandcenter/{commandcenterId:int}/addresslocations", (int commandcenterId) => new List<Location>());
+        // The streets of the commandcenter's area (its districts).
+        api.MapGet("commandcenter/{commandcenterId:int}/addresslocations", (int commandcenterId) =>
+        {
+            var areas = Found(store.Commandcenters.FirstOrDefault(c => c.Id == commandcenterId)).Areas ?? [];
+            return Addresses.Where(a => areas.Any(area => area.DistrictId == a.DistrictId)).Select(a => new Location(a)).ToList();
+        });
         api.MapPost("commandcenter/{commandcenterId:int}/recommended", (HttpContext ctx, int commandcenterId, bool isRecommended) =>
         {
             RequireDeveloper(Me(ctx));
@@ -193,20 +214,27 @@ public static class LogonApi
         });
         api.MapGet("file/commandcenter/headerimage/{id:guid}", (Guid id) => Results.Json(Found(store.HeaderImages.GetValueOrDefault(id))));
 
+        // Co-admins are listed among the contributors too (the launcher offers the admin window
+        // to contributors).
         api.MapGet("commandcenter/{commandcenterId:int}/admin", (int commandcenterId) => store.Admins.Where(a => a.CommandcenterId == commandcenterId).ToList());
         api.MapPost("commandcenter/{commandcenterId:int}/admin", (HttpContext ctx, int commandcenterId, string? addUsername) =>
         {
-            Editable(store, Me(ctx), commandcenterId);
+            var commandcenter = Editable(store, Me(ctx), commandcenterId);
             var user = Found(store.Users.FirstOrDefault(u => Same(u.Username, addUsername)), Errorcode.UserNotExisting);
             if (!store.Admins.Any(a => a.CommandcenterId == commandcenterId && a.UserId == user.Id))
             {
                 store.Admins.Add(new CommandcenterAdmin { Id = store.NextId("admin"), CommandcenterId = commandcenterId, UserId = user.Id, Username = user.Username, CreatedOn = DateTime.UtcNow });
+                (commandcenter.ContributionUsers ??= []).Add(user.Username);
             }
         });
         api.MapDelete("commandcenter/{commandcenterId:int}/admin", (HttpContext ctx, int commandcenterId, int removeUserId) =>
         {
-            Editable(store, Me(ctx), commandcenterId);
-            store.Admins.RemoveAll(a => a.CommandcenterId == commandcenterId && a.UserId == removeUserId);
+            var commandcenter = Editable(store, Me(ctx), commandcenterId);
+            foreach (var admin in store.Admins.Where(a => a.CommandcenterId == commandcenterId && a.UserId == removeUserId).ToList())
+            {
+                store.Admins.Remove(admin);
+                commandcenter.ContributionUsers?.Remove(admin.Username!);
+            }
         });
 
         // Reviews: one per user and commandcenter; the rating is their average.
@@ -219,7 +247,12 @@ public static class LogonApi
             store.Reviews.Add(new CommandcenterReview { Id = store.NextId("review"), CommandcenterId = commandcenterId, UserId = me.Id, Username = me.Username, UserSpecialRole = me.SpecialRole.ToString(), Stars = stars, Text = text ?? "", CreatedOn = DateTime.UtcNow });
             commandcenter.Rating = store.Reviews.Where(r => r.CommandcenterId == commandcenterId).Average(r => r.Stars);
         });
-        api.MapDelete("commandcenter/{commandcenterId:int}/review", (HttpContext ctx, int commandcenterId) => store.Reviews.RemoveAll(r => r.CommandcenterId == commandcenterId && r.UserId == Me(ctx).Id) > 0 ? Results.Ok() : throw NotFound());
+        // Without a review id: the admin window removes all reviews of the commandcenter.
+        api.MapDelete("commandcenter/{commandcenterId:int}/review", (HttpContext ctx, int commandcenterId) =>
+        {
+            Editable(store, Me(ctx), commandcenterId).Rating = null;
+            store.Reviews.RemoveAll(r => r.CommandcenterId == commandcenterId);
+        });
         api.MapDelete("commandcenter/{commandcenterId:int}/review/{reviewId:int}", (HttpContext ctx, int commandcenterId, int reviewId) =>
         {
             var me = Me(ctx);
@@ -386,23 +419,26 @@ public static class LogonApi
             return Found(store.Users.FirstOrDefault(u => u.Id == userId), Errorcode.UserNotExisting);
         }
 
-        // No game key is valid and none can be used.
+        // No game key is valid and none can be used: generated keys are only listed, looked up
+        // and revoked.
         api.MapGet("gamekey/validate/{key}", (string key) => GamekeyType.NotValid);
         api.MapPost("gamekey/use/{key}", (string key) => { throw BadRequest(Errorcode.InvalidGamekey); });
         api.MapGet("gamekey", (HttpContext ctx, GamekeyType type, int amount, string? remark) =>
         {
             Developer(ctx);
-            return new List<string>();
+            var keys = Enumerable.Range(0, amount).Select(_ => Guid.NewGuid().ToString().ToUpperInvariant()).ToList();
+            keys.ForEach(key => store.Gamekeys[key] = new GamekeyInfo { Id = store.NextId("gamekey"), Type = type, Remark = remark, CreatedOn = DateTime.UtcNow });
+            return keys;
         });
         api.MapDelete("gamekey/{key}", (HttpContext ctx, string key) =>
         {
             Developer(ctx);
-            throw NotFound(Errorcode.InvalidGamekey);
+            Found(store.Gamekeys.GetValueOrDefault(key), Errorcode.InvalidGamekey).Revoked = true;
         });
         api.MapGet("gamekey/info/{key}", (HttpContext ctx, string key) =>
         {
             Developer(ctx);
-            throw NotFound(Errorcode.InvalidGamekey);
+            return Found(store.Gamekeys.GetValueOrDefault(key), Errorcode.InvalidGamekey);
         });
 
         api.MapGet("motd", () => store.Motd);

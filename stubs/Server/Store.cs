@@ -30,6 +30,8 @@ public class Store
     public List<Friend> Friends { get; } = [];
     public List<Friendrequest> Friendrequests { get; } = [];
     public Motd? Motd { get; set; }
+    /// <summary>Generated game key → its info (none is ever valid).</summary>
+    public Dictionary<string, GamekeyInfo> Gamekeys { get; } = [];
 
     public List<Commandcenter> Commandcenters { get; } = [];
     public List<CommandcenterAdmin> Admins { get; } = [];
