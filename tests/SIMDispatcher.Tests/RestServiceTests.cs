@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using GARVAZA.Shared.Models;
 using GARVAZA.Shared.Services;
@@ -13,7 +12,7 @@ public sealed class RestServiceTests : IDisposable
 {
     private readonly HttpListener listener = new();
     private readonly Task loop;
-    private readonly int port = FreePort();
+    private readonly int port = ServerFixture.FreePort();
     private string lastBody = "";
     private string? lastContentType;
 
@@ -22,15 +21,6 @@ public sealed class RestServiceTests : IDisposable
         listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         listener.Start();
         loop = Task.Run(ServeAsync);
-    }
-
-    private static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var free = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return free;
     }
 
     private async Task ServeAsync()
@@ -150,7 +140,7 @@ public sealed class RestServiceTests : IDisposable
     public async Task TransportFailure_GivesStatusZero()
     {
         var service = new RestService();
-        service.Initialize($"http://127.0.0.1:{FreePort()}/");
+        service.Initialize($"http://127.0.0.1:{ServerFixture.FreePort()}/");
 
         var result = await service.ExecuteAsync<Item>("items/5", Method.Get);
 
