@@ -28,7 +28,7 @@ public class ModelMergeTests
     }
 
     [Fact]
-    public void OperationUpdate_TakesOverFieldsAndReferencesButKeepsIdentity()
+    public void OperationUpdate_TakesOverAndNotifiesFieldsAndReferencesButKeepsIdentity()
     {
         var messages = new System.Collections.ObjectModel.ObservableCollection<OperationMessage>();
         var current = new Operation { Id = 1, Text = "alt", Keyword2 = new Keyword { Id = 9 }, Messages = messages };
@@ -38,8 +38,13 @@ public class ModelMergeTests
             Keyword1 = new Keyword { Id = 5 }, Location = new Location(new Address { Street = "Hauptstraße" }),
             Patients = [new Patient()], Tasks = [], Messages = []
         };
+        var changed = new List<string?>();
+        current.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
 
         current.Update(pushed);
+
+        Assert.Contains(nameof(Operation.Patients), changed);
+        Assert.Contains(nameof(Operation.Tasks), changed);
 
         Assert.Equal(("24-0001", "neu", OperationState.Dispatched, true),
             (current.Number, current.Text, current.State, current.Urgent));

@@ -8,8 +8,8 @@ namespace com.SIMDispatcher.Shared.Models;
 public class Operation : ReactiveObject
 {
     /// <summary>
-    /// Only [Reactive] properties raise change notifications. Id, Number, CreatedOn and the
-    /// collection properties do not when reassigned.
+    /// Only [Reactive] properties raise change notifications. Id, Number, CreatedOn, Messages and
+    /// Ressources do not when reassigned.
     /// </summary>
     [Reactive] public string? AgentNameDispatched { get; set; }
 
@@ -55,7 +55,7 @@ public class Operation : ReactiveObject
 
     public string Number { get; set; }
 
-    public ObservableCollection<Patient> Patients { get; set; }
+    [Reactive] public ObservableCollection<Patient> Patients { get; set; }
 
 
     [Reactive] public DateTime? PickupOn { get; set; }
@@ -64,7 +64,7 @@ public class Operation : ReactiveObject
 
     [Reactive] public OperationState State { get; set; }
 
-    public ObservableCollection<OperationTask> Tasks { get; set; }
+    [Reactive] public ObservableCollection<OperationTask> Tasks { get; set; }
 
     [Reactive] public string Text { get; set; }
 

@@ -159,6 +159,11 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
         public ICommand CommandUpgrade { get; init; }
         [Reactive] public string? DocumentationText { get; set; }
 
+        /// <summary>
+        /// F1–F5 name the OperationWindow field that gets the keyboard focus.
+        /// </summary>
+        public event EventHandler<string>? FocusRequested;
+
         public List<Keyword> Keywords => RealmService.Keywords;
         public List<Location> Locations => RealmService.Locations;
         public LogonService LogonService { get; }
@@ -378,22 +383,27 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 
         private void RealmServiceOnOperationMaskPatientHotkey(object? sender, EventArgs e)
         {
+            FocusRequested?.Invoke(this, "TextBoxPatient");
         }
 
         private void RealmServiceOnOperationMaskEventHotkey(object? sender, EventArgs e)
         {
+            FocusRequested?.Invoke(this, "TextBoxText");
         }
 
         private void RealmServiceOnOperationMaskLocationHotkey(object? sender, EventArgs e)
         {
+            FocusRequested?.Invoke(this, "LocationOperation");
         }
 
         private void RealmServiceOnOperationMaskPickupOnHotkey(object? sender, EventArgs e)
         {
+            FocusRequested?.Invoke(this, "MaskedEditPickupOn");
         }
 
         private void RealmServiceOnOperationMaskCallerHotkey(object? sender, EventArgs e)
         {
+            FocusRequested?.Invoke(this, "TextBoxCaller");
         }
 
         private void RealmServiceOnOperationDispatchHotkey(object? sender, EventArgs e)

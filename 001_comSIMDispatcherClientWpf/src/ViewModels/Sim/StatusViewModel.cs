@@ -81,6 +81,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 							{
 								if (text == "RemoveFromSuggestion")
 								{
+									vehicle.InSuggestion = false;
 									await realmService.SessionHubNotifyAboutUnitsInSuggestionAsync(new int[1] { vehicle.Unit.Id }, inSuggestion: false);
 								}
 							}

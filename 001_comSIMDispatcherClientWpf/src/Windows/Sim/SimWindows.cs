@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using com.SIMDispatcher.Client.Wpf.Helpers;
@@ -65,6 +66,14 @@ namespace com.SIMDispatcher.Client.Wpf.Windows.Sim
             // not exist before it.
             viewModel.WhenValueChanged(x => x.SelectedOperation, true)
                 .Subscribe(SelectedOperationChanged);
+            viewModel.FocusRequested += (_, name) => ((UIElement)FindName(name)).Focus();
+        }
+
+        private void OperationWindow_OnKeyDown(object sender, KeyEventArgs e)
+        {
+            // "E" alone is the new-operation hotkey only outside text fields, so text fields get the letter.
+            if (e.Key == Key.E && Keyboard.Modifiers == ModifierKeys.None && e.OriginalSource is not TextBoxBase)
+                viewModel.HotkeyCommand.Execute("E");
         }
 
 
@@ -173,6 +182,8 @@ namespace com.SIMDispatcher.Client.Wpf.Windows.Sim
                 return;
 
             bool completed = operationTask.DoneOn != null;
+            operationTask.DoneOn = completed ? null : realmService.Gametime;
+            viewModel.CommandSave.Execute(null);
         }
 
         private void KeywordInput_OnLostFocus(object sender, RoutedEventArgs e)
