@@ -1,8 +1,11 @@
 // Stand-in for the game's logon server (not available here): the REST routes under /api that
 // 002's LogonBridge calls (accounts, friends, commandcenters and their content, sessions, backend),
 // answered from the in-memory Store. Changes are pushed on /hubs/user and /hubs/broadcast.
-// Purchases and licences stay in force: no route grants a licence, trial or special role.
+// Purchases and licences stay in force: no route grants a licence or trial; the Developer role
+// comes only from the Developers setting. Also serves the client's update file (/client/uvi.json).
+using System.Text.Json;
 using com.SIMDispatcher.Shared.Models;
+using GARVAZA.Shared.Interfaces;
 using GARVAZA.Shared.Models;
 using Microsoft.AspNetCore.Mvc;
 using static SIMDispatcher.Server.StubServer;
@@ -11,12 +14,20 @@ namespace SIMDispatcher.Server;
 
 public static class LogonApi
 {
+    /// <summary>
+    /// Settings: ClientVersion (1.0.0.0, the version the update file offers) and Developers (user
+    /// names, separated by commas, that get the Developer role when they register).
+    /// </summary>
     public static void Map(WebApplication app, string host)
     {
         var store = app.Services.GetRequiredService<Store>();
         var push = app.Services.GetRequiredService<Push>();
         var api = app.MapGroup("/api").RequireHost(host);
+        var developers = app.Configuration.GetValue("Developers", "")!.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries);
 
+        // The client reads it with System.Text.Json's defaults (PascalCase, case-sensitive).
+        var clientVersion = Version.Parse(app.Configuration.GetValue("ClientVersion", "1.0.0.0")!);
+        app.MapGet("/client/uvi.json", () => Results.Json(new UpdateVersionInformation { AssemblyVersion = clientVersion, Title = $"SIM Dispatcher {clientVersion}" }, new JsonSerializerOptions())).RequireHost(host).AllowAnonymous();
         api.MapGet("hello", () => Results.Ok()).AllowAnonymous();
 
         // Account and login. Passwords are compared as the client sends them (AES Base64 text
@@ -26,8 +37,13 @@ public static class LogonApi
             RefuseIf(new[] { email, username, firstName, lastName, password }.Any(string.IsNullOrWhiteSpace), BadRequest(Errorcode.RequestIncomplete));
             RefuseIf(store.Users.Any(u => Same(u.Username, username)), BadRequest(Errorcode.UsernameNotAvailable));
             RefuseIf(store.Users.Any(u => Same(u.Email, email)), BadRequest(Errorcode.EmailInUse));
-            // No full version, no trial (TrialUntil stays DateTime.MinValue), no special role.
-            var user = new User { Id = store.NextId("user"), Username = username!, Email = email!, FirstName = firstName, LastName = lastName, EmailConfirmed = true, CreatedOn = DateTime.UtcNow };
+            // No full version, no trial (TrialUntil stays DateTime.MinValue); the special role only
+            // for the names of the Developers setting.
+            var user = new User
+            {
+                Id = store.NextId("user"), Username = username!, Email = email!, FirstName = firstName, LastName = lastName, EmailConfirmed = true, CreatedOn = DateTime.UtcNow,
+                SpecialRole = developers.Any(d => Same(d, username)) ? UserSpecialRole.Developer : default
+            };
             store.Users.Add(user);
             store.Passwords[user.Id] = password!;
         }).AllowAnonymous();
@@ -100,15 +116,15 @@ public static class LogonApi
         api.MapGet("address/addresses", (int districtId) => Addresses.Where(a => a.DistrictId == districtId).ToList());
 
         MapCommandcenters(api, store);
-        MapContent(api, store, "keyword", store.Keywords, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
+        MapContent(api, store, "keyword", store.Keywords, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId, x.RequiredEquipment) = (id, cc, x.RequiredEquipment ?? []));
         MapContent(api, store, "missionload", store.Missionloads, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
-        MapContent(api, store, "poi", store.Pois, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
+        MapContent(api, store, "poi", store.Pois, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId, x.HospitalDepartments) = (id, cc, x.HospitalDepartments ?? []));
         MapContent(api, store, "radiogroup", store.Radiogroups, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
-        MapContent(api, store, "statuspage", store.Statuspages, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
-        MapContent(api, store, "unit", store.Units, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId) = (id, cc));
+        MapContent(api, store, "statuspage", store.Statuspages, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId, x.Units) = (id, cc, x.Units ?? []));
+        MapContent(api, store, "unit", store.Units, x => x.Id, x => x.CommandcenterId, (x, id, cc) => (x.Id, x.CommandcenterId, x.Dutyperiods, x.Equipments) = (id, cc, x.Dutyperiods ?? [], x.Equipments ?? []));
         MapFriends(api, store, push);
         MapSessions(api, store, push);
-        MapBackend(api, store);
+        MapBackend(api, store, app.Services.GetRequiredService<ICryptoService>());
     }
 
     private static readonly List<AddressState> States =
@@ -120,6 +136,8 @@ public static class LogonApi
             (Country.Switzerland, "Aargau,Appenzell Ausserrhoden,Appenzell Innerrhoden,Basel-Landschaft,Basel-Stadt,Bern,Freiburg,Genf,Glarus,Graubünden,Jura,Luzern,Neuenburg,Nidwalden,Obwalden,Schaffhausen,Schwyz,Solothurn,St. Gallen,Tessin,Thurgau,Uri,Waadt,Wallis,Zug,Zürich"),
         }.SelectMany(c => c.Names.Split(',').Select(name => (c.Country, Name: name))).Select((s, i) => new AddressState { Country = s.Country, StateId = i + 1, StateName = s.Name })
     ];
+
+    private static string? StateName(int? stateId) => States.FirstOrDefault(s => s.StateId == stateId)?.StateName;
 
     /// <summary>The streets below the states (each carries its district, city and commune).</summary>
     private static readonly List<Address> Addresses =
@@ -161,8 +179,10 @@ public static class LogonApi
         api.MapPost("commandcenter/{commandcenterId:int}", (HttpContext ctx, int commandcenterId, [FromBody] Commandcenter commandcenter) =>
         {
             var old = Editable(store, Me(ctx), commandcenterId);
-            // The contributors (owner and co-admins) follow the admin routes, not the posted body.
+            // The contributors (owner and co-admins) follow the admin routes, recommendation and
+            // rating the backend and the reviews, not the posted body; the state follows the address.
             (commandcenter.Id, commandcenter.OwnerUserId, commandcenter.CreatedOn, commandcenter.ChangedOn, commandcenter.ContributionUsers) = (old.Id, old.OwnerUserId, old.CreatedOn, old.ChangedOn, old.ContributionUsers);
+            (commandcenter.IsRecommended, commandcenter.Rating, commandcenter.StateId) = (old.IsRecommended, old.Rating, commandcenter.Address?.StateId ?? commandcenter.StateId);
             commandcenter.Options ??= [];
             commandcenter.Areas ??= [];
             store.Commandcenters[store.Commandcenters.IndexOf(old)] = commandcenter;
@@ -175,10 +195,11 @@ public static class LogonApi
         });
         api.MapGet("commandcenter/index", (HttpContext ctx, int? page, int? itemsPerPage, string? searchTerms, string? state, bool? onlyRecommended, bool? onlyWithAdminRights) =>
         {
-            // "state" is a state name; commandcenters made in the launcher have no state, so it
-            // does not filter.
+            // "state" is a state name; a commandcenter lies in the state of its address (set in
+            // the admin window), one made in the launcher in none yet.
             var me = Me(ctx);
             var found = store.Commandcenters.Where(c => c.IsPublic || c.OwnerUserId == me.Id || store.Admins.Any(a => a.CommandcenterId == c.Id && a.UserId == me.Id))
+                .Where(c => string.IsNullOrWhiteSpace(state) || StateName(c.StateId) == state)
                 .Where(c => string.IsNullOrWhiteSpace(searchTerms) || (c.Name ?? "").Contains(searchTerms, StringComparison.OrdinalIgnoreCase))
                 .Where(c => onlyRecommended != true || c.IsRecommended)
                 .Where(c => onlyWithAdminRights != true || c.OwnerUserId == me.Id || store.Admins.Any(a => a.CommandcenterId == c.Id && a.UserId == me.Id)).ToList();
@@ -187,7 +208,7 @@ public static class LogonApi
             var list = new PList<IndexCommandcenter> { CurrentPage = current, ItemsPerPage = size, TotalItems = found.Count, Pages = (found.Count + size - 1) / size };
             foreach (var c in found.Skip((current - 1) * size).Take(size))
             {
-                list.Items.Add(new IndexCommandcenter { Id = c.Id, Name = c.Name ?? "", Category = c.Category, StateId = c.StateId ?? 0, StateName = "", HeaderImageId = c.HeaderImageId, Country = c.Country ?? Country.NotSet, IsPublic = c.IsPublic, OwnerUserId = c.OwnerUserId, ActivePlayers = c.ActivePlayers, IsRecommended = c.IsRecommended, Rating = c.Rating, ContributionUsers = [.. c.ContributionUsers ?? []], ChangedOn = c.ChangedOn, CreatedOn = c.CreatedOn });
+                list.Items.Add(new IndexCommandcenter { Id = c.Id, Name = c.Name ?? "", Category = c.Category, StateId = c.StateId ?? 0, StateName = StateName(c.StateId) ?? "", HeaderImageId = c.HeaderImageId, Country = c.Country ?? Country.NotSet, IsPublic = c.IsPublic, OwnerUserId = c.OwnerUserId, ActivePlayers = c.ActivePlayers, IsRecommended = c.IsRecommended, Rating = c.Rating, ContributionUsers = [.. c.ContributionUsers ?? []], ChangedOn = c.ChangedOn, CreatedOn = c.CreatedOn });
             }
 
             return list;
@@ -263,7 +284,8 @@ public static class LogonApi
     }
 
     /// <summary>GET/POST/POST {id}/DELETE {id} of one kind of commandcenter content
-    /// (?commandcenterId=...); ids come from the store, the body is stored as posted.</summary>
+    /// (?commandcenterId=...); ids come from the store, the body is stored as posted, with the
+    /// lists the admin pages bind empty where they were posted null (setIds).</summary>
     private static void MapContent<T>(RouteGroupBuilder api, Store store, string kind, List<T> list, Func<T, int> id, Func<T, int> commandcenterIdOf, Action<T, int, int> setIds) where T : class
     {
         T Existing(int itemId, int commandcenterId) => Found(list.FirstOrDefault(x => id(x) == itemId && commandcenterIdOf(x) == commandcenterId));
@@ -405,7 +427,7 @@ public static class LogonApi
 
     /// <summary>The backend (developer) routes, the game keys, the message of the day and user
     /// reports.</summary>
-    private static void MapBackend(RouteGroupBuilder api, Store store)
+    private static void MapBackend(RouteGroupBuilder api, Store store, ICryptoService crypto)
     {
         User Developer(HttpContext ctx)
         {
@@ -441,7 +463,7 @@ public static class LogonApi
             return Found(store.Gamekeys.GetValueOrDefault(key), Errorcode.InvalidGamekey);
         });
 
-        api.MapGet("motd", () => store.Motd);
+        api.MapGet("motd", () => store.Motd ?? new Motd());
         api.MapPost("motd", (HttpContext ctx, string? title, string? text) =>
         {
             Developer(ctx);
@@ -459,8 +481,9 @@ public static class LogonApi
             Target(ctx, userId);
             throw Forbidden();
         });
-        // Stored as sent; the backend window sends it unencrypted, unlike every login.
-        api.MapPost("user/{userId:int}/password", (HttpContext ctx, int userId, string? newPassword, bool? sendEmailWithPassword) => store.Passwords[Target(ctx, userId).Id] = newPassword ?? throw BadRequest(Errorcode.RequestIncomplete));
+        // The backend window sends it unencrypted (the server may mail it); it is stored as a login
+        // sends it (AES text with the AesKey and AesIv settings).
+        api.MapPost("user/{userId:int}/password", (HttpContext ctx, int userId, string? newPassword, bool? sendEmailWithPassword) => store.Passwords[Target(ctx, userId).Id] = crypto.EncryptWithAes(newPassword ?? throw BadRequest(Errorcode.RequestIncomplete)));
         api.MapPost("user/{userId:int}/lock", (HttpContext ctx, int userId, DateTime? lockUntilUtc) =>
         {
             var user = Target(ctx, userId);

@@ -77,7 +77,8 @@ public static class RealmApi
             return new GameContent
             {
                 Commandcenter = Found(store.Commandcenters.FirstOrDefault(c => c.Id == id)), Keywords = store.Keywords.Where(x => x.CommandcenterId == id).ToList(), Pois = store.Pois.Where(x => x.CommandcenterId == id).ToList(),
-                Radiogroups = store.Radiogroups.Where(x => x.CommandcenterId == id).ToList(), Statuspages = store.Statuspages.Where(x => x.CommandcenterId == id).ToList(), Units = Units(session), PhoneBookEntries = []
+                Radiogroups = store.Radiogroups.Where(x => x.CommandcenterId == id).ToList(), Statuspages = store.Statuspages.Where(x => x.CommandcenterId == id).ToList(), Units = Units(session),
+                PhoneBookEntries = store.Pois.Where(x => x.CommandcenterId == id).Select(x => PhoneBookEntry.CreateInstance($"0800 {x.Id:000000}", x.Name, poiId: x.Id)).ToList()
             };
         });
         api.MapGet("game/sync", (HttpContext ctx) =>
@@ -223,7 +224,7 @@ public static class RealmApi
         api.MapPost("operation", (HttpContext ctx, string? agentName, string? callerNumber) => NewOperationAsync(ctx, agentName, callerNumber, null));
         api.MapPost("operation/withlocation", (HttpContext ctx, string? agentName, string? callerNumber, [FromBody] Location location) => NewOperationAsync(ctx, agentName, callerNumber, location));
         // The posted operation replaces the stored one; its number, creation time, resources and
-        // messages stay the server's.
+        // messages stay the server's. The tasks of its keywords that it doesn't list yet are added.
         api.MapPatch("operation", async (HttpContext ctx, [FromBody] Operation operation) =>
         {
             var (_, session, realm) = Joined(ctx);
@@ -231,6 +232,13 @@ public static class RealmApi
             (operation.Number, operation.CreatedOn, operation.Ressources, operation.Messages) = (old.Number, old.CreatedOn, old.Ressources, old.Messages);
             operation.Patients ??= [];
             operation.Tasks ??= [];
+            foreach (var task in operation.Keywords.SelectMany(k => store.Keywords.FirstOrDefault(x => x.Id == k?.Id && x.CommandcenterId == session.CommandcenterId)?.Tasks ?? []))
+            {
+                if (operation.Tasks.All(t => t.Text != task.Text))
+                {
+                    operation.Tasks.Add(new OperationTask { Text = task.Text, IsRequired = task.IsRequired });
+                }
+            }
             realm.Operations[realm.Operations.IndexOf(old)] = operation;
             await push.ToSessionAsync(session.Id, "Push_Operation", operation);
         });

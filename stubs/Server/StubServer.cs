@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Security.Claims;
 using System.Text.Json;
 using com.SIMDispatcher.Shared.Models;
+using GARVAZA.Shared.Extensions;
 using Microsoft.AspNetCore.Authorization;
 
 namespace SIMDispatcher.Server;
@@ -22,8 +23,9 @@ public static class StubServer
     private static readonly JsonSerializerOptions ErrorJson = new();
 
     /// <summary>
-    /// Settings (command line, environment or appsettings): LogonPort (5002), RealmPort (5003) and
-    /// RealmHost ("localhost", the host name sessions name for their realm).
+    /// Settings (command line, environment or appsettings): LogonPort (5002), RealmPort (5003),
+    /// RealmHost ("localhost", the host name sessions name for their realm), AesKey and AesIv (the
+    /// client's development ones, for passwords the server sets), and LogonApi's.
     /// </summary>
     public static WebApplication Build(string[] args)
     {
@@ -36,6 +38,11 @@ public static class StubServer
         builder.Services.AddSignalR();
         builder.Services.AddSingleton(new Store { RealmHostname = $"{realmHost}:{realmPort}" });
         builder.Services.AddSingleton<Push>();
+        builder.Services.AddCryptoService(options =>
+        {
+            options.AesKey = builder.Configuration.GetValue("AesKey", "UDAQUr3rXpWy2zrdkL3RBlfRpSOxyxRqIU464FrJbuc=");
+            options.AesIv = builder.Configuration.GetValue("AesIv", "aqZI5p2UiOdUT2rrbHLoDg==");
+        });
 
         var app = builder.Build();
         var store = app.Services.GetRequiredService<Store>();
@@ -105,7 +112,8 @@ public static class StubServer
 
     public static T Found<T>(T? item, Errorcode code = Errorcode.RequestedDataNotFound) where T : class => item ?? throw NotFound(code);
 
-    /// <summary>Backend routes: only a user with SpecialRole Developer (no route grants it).</summary>
+    /// <summary>Backend routes: only a user with SpecialRole Developer (the Developers setting
+    /// gives it at registration; no route grants it).</summary>
     public static void RequireDeveloper(User user)
     {
         RefuseIf(user.SpecialRole != UserSpecialRole.Developer, Forbidden());

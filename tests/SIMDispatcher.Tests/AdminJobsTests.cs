@@ -242,10 +242,12 @@ public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         var again = (await bridge.UserFindGetAsync(user.Logon.User.Email, null!))!;
         Assert.Equal((false, found.TrialUntil), (again.Fullversion, again.TrialUntil));
 
-        // UserSetNewPassword (with mail): the old password no longer logs in.
+        // UserSetNewPassword (with mail): the new password logs in, the old one no longer.
         await bridge.UserPasswordPostAsync(found.Id, "Neu-1234", true);
         await using var old = Player.Create(server.LogonPort, user.Username);
         Assert.Equal(Errorcode.CredentialsInvalid, (await Assert.ThrowsAsync<ClientError>(() => old.Logon.LoginAsync(user.Username, user.Password))).Code);
+        await using var renewed = await server.SignInAsync(user.Username, "Neu-1234");
+        Assert.Equal(found.Id, renewed.Logon.User.Id);
 
         // DeleteUser.
         await bridge.UserDeleteAsync(found.Id);

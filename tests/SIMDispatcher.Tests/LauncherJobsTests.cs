@@ -1,3 +1,4 @@
+using System.Text.Json;
 using com.SIMDispatcher.Shared.Models;
 using GARVAZA.Shared.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
@@ -26,6 +27,19 @@ public class LauncherJobsTests(ServerFixture server) : IClassFixture<ServerFixtu
         var error = await Assert.ThrowsAsync<ClientError>(() => down.Logon.Bridge.HelloGetAsync());
 
         Assert.Equal(Errorcode.NoInternetConnection, error.Code);
+    }
+
+    [Fact]
+    public async Task UpdateCheck_TheDevelopmentUpdateFileOffersNoUpdateSoTheEulaIsAsked()
+    {
+        // LauncherViewModel.GetUpdateVersionInformationAsync with the development
+        // UpdateVersionInformationUri; CheckVersionAsync compares it with the client's 1.0.0.0.
+        using var httpClient = new HttpClient();
+        var s = await httpClient.GetStringAsync($"http://localhost:{server.LogonPort}/client/uvi.json");
+        var information = JsonSerializer.Deserialize<UpdateVersionInformation>(s)!;
+
+        Assert.Equal(new Version(1, 0, 0, 0), information.AssemblyVersion);
+        Assert.False(information.AssemblyVersion.CompareTo(new Version(1, 0, 0, 0)) > 0);
     }
 
     [Fact]
@@ -101,20 +115,35 @@ public class LauncherJobsTests(ServerFixture server) : IClassFixture<ServerFixtu
     }
 
     [Fact]
-    public async Task Commandcenters_AreListedForTheFirstStateAndFilteredBySearchTerm()
+    public async Task Commandcenters_AreListedForTheStateOfTheirAddressAndFilteredBySearchTerm()
     {
         await using var player = await server.LoginAsync();
         var bridge = player.Logon.Bridge;
         var north = await bridge.CommandcenterPostAsync(Country.Germany, CommandcenterCategory.Leitstelle, "Leitstelle Nordkreis");
         var south = await bridge.CommandcenterPostAsync(Country.Germany, CommandcenterCategory.Rettungsleitstelle, "Rettungsleitstelle Südkreis");
+        var states = (await bridge.AddressStateGetAsync(Country.Germany))!;
+        var berlin = states.Single(s => s.StateName == "Berlin");
+
+        // Both lie in Berlin: AdminViewModel.SetCommandcenterAddress with a Berlin street, then Save.
+        var commune = Assert.Single((await bridge.AddressCommunesGetAsync(berlin.StateId))!);
+        var city = Assert.Single((await bridge.AddressCitiesGetAsync(commune.CommuneId))!);
+        var district = Assert.Single((await bridge.AddressDistrictsGetAsync(city.CityId))!);
+        var street = Assert.Single((await bridge.AddressAddressesGetAsync(district.DistrictId))!);
+        foreach (var id in new[] { north, south })
+        {
+            var commandcenter = (await bridge.CommandcenterGetAsync(id))!;
+            (commandcenter.Address, commandcenter.AddressId) = (street, street.Id);
+            await bridge.CommandcenterPostAsync(id, commandcenter);
+        }
 
         // CommandcentersViewModel: LastFilterLoad (first run: no search term, Germany) →
-        // RefreshStates selects the first state → Load page 1 with page size 0.
-        var state = (await bridge.AddressStateGetAsync(Country.Germany))!.First();
-        var all = (await bridge.CommandcenterIndexGetAsync(1, 0, "", state.StateName, false, false))!;
-        var found = (await bridge.CommandcenterIndexGetAsync(1, 0, "nord", state.StateName, false, true))!;
+        // RefreshStates selects the first state → Load page 1 with page size 0; then Berlin.
+        var first = (await bridge.CommandcenterIndexGetAsync(1, 0, "", states.First().StateName, false, false))!;
+        var all = (await bridge.CommandcenterIndexGetAsync(1, 0, "", berlin.StateName, false, false))!;
+        var found = (await bridge.CommandcenterIndexGetAsync(1, 0, "nord", berlin.StateName, false, true))!;
 
-        Assert.Equal([north, south], all.Items.Select(c => c.Id));
+        Assert.Empty(first.Items);
+        Assert.Equal([(north, "Berlin"), (south, "Berlin")], all.Items.Select(c => (c.Id, c.StateName)));
         Assert.Equal((1, 1), (all.CurrentPage, all.Pages));
         Assert.Equal(north, Assert.Single(found.Items).Id);
     }

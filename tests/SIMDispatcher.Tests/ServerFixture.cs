@@ -201,8 +201,9 @@ public sealed class ServerFixture : IAsyncLifetime
 /// bridge and session hub.</summary>
 public sealed class Player : IAsyncDisposable
 {
-    private const string Key = "AAECAwQFBgcICQoLDA0ODxAREhMUFRYXGBkaGxwdHh8=";
-    private const string Iv = "AAECAwQFBgcICQoLDA0ODw==";
+    // The client's development key and IV, which the stand-in uses for passwords it sets.
+    private const string Key = "UDAQUr3rXpWy2zrdkL3RBlfRpSOxyxRqIU464FrJbuc=";
+    private const string Iv = "aqZI5p2UiOdUT2rrbHLoDg==";
 
     private Player(ServiceProvider services, string username)
     {

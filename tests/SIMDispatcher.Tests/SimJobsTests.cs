@@ -103,6 +103,39 @@ public class SimJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public async Task PhoneBookListsThePois_KeywordTasksReachTheSavedOperationAndStayDone()
+    {
+        await using var player = await server.OpenSessionAsync();
+        var keyword = Assert.Single((await player.Logon.Bridge.KeywordGetAsync(player.CommandcenterId))!);
+        keyword.Tasks = [new KeywordTask { Text = "Polizei verständigen", IsRequired = true }];
+        await player.Logon.Bridge.KeywordPostAsync(player.CommandcenterId, keyword.Id, keyword);
+        var realm = player.Realm;
+        var workplace = (await realm.WorkplacePostAsync(1))!;
+        var content = await realm.GameContentGetAsync();
+
+        // RealmService.PhoneBookEntries, which PhoneViewModel lists and dials.
+        var entry = Assert.Single(content.PhoneBookEntries);
+        Assert.Equal(("Rettungswache 1", player.PoiId), (entry.Name, entry.PoiId));
+
+        // OperationViewModel: a keyword is set and saved; the task grid's double-click marks the
+        // task done and saves again.
+        var created = ServerFixture.Next(player.Hub, "Push_Operation", [typeof(Operation)]);
+        await realm.OperationPostAsync(workplace.UserShortname, "0555 1234");
+        var operation = (Operation)(await created)[0]!;
+        operation.Keyword1 = content.Keywords.Single();
+        var listed = ServerFixture.Next(player.Hub, "Push_Operation", [typeof(Operation)], a => ((Operation)a[0]!).Tasks.Count > 0);
+        await realm.OperationPatchAsync(operation);
+        operation = (Operation)(await listed)[0]!;
+        var task = Assert.Single(operation.Tasks);
+        Assert.Equal(("Polizei verständigen", true, (DateTime?)null), (task.Text, task.IsRequired, task.DoneOn));
+        task.DoneOn = new DateTime(2024, 5, 1, 8, 30, 0);
+        var done = ServerFixture.Next(player.Hub, "Push_Operation", [typeof(Operation)], a => ((Operation)a[0]!).Tasks.Any(t => t.DoneOn != null));
+        await realm.OperationPatchAsync(operation);
+
+        Assert.Equal(task.DoneOn, Assert.Single(((Operation)(await done)[0]!).Tasks).DoneOn);
+    }
+
+    [Fact]
     public async Task Phone_CallerDialogsReportNoDoctorAndSendSupporters()
     {
         await using var player = await server.OpenSessionAsync();

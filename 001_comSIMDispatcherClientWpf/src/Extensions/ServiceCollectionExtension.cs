@@ -89,6 +89,8 @@ namespace com.SIMDispatcher.Client.Wpf.Extensions
                 options.Language = "de-DE";
                 // Development geocodes with the realm of the local stand-in server.
                 options.GeocodingApiUri = (testEnvironment) ? "http://localhost:5003/api" : "https://api.server.example:1120/api";
+                // Development asks the local stand-in for the update file.
+                options.UpdateVersionInformationUri = (testEnvironment) ? "http://localhost:5002/client/uvi.json" : "https://updates.vendor-host.example/client/uvi.json";
             });
             collection.AddTransient<IRealmBridge, RealmBridge>();
             // Scoped services resolved from the root provider behave as one shared instance,

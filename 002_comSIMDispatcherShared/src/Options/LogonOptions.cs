@@ -18,4 +18,8 @@ public class LogonOptions
     /// API address of the realm server the admin area geocodes with.
     /// </summary>
     public string GeocodingApiUri { get; set; }
+    /// <summary>
+    /// Address of the update file (UpdateVersionInformation) the launcher checks at start.
+    /// </summary>
+    public string UpdateVersionInformationUri { get; set; }
 }

@@ -15,10 +15,12 @@ using com.SIMDispatcher.Client.Wpf.Views.Launcher;
 using com.SIMDispatcher.Client.Wpf.Windows.Backend;
 using com.SIMDispatcher.Client.Wpf.Windows.Launcher;
 using com.SIMDispatcher.Shared.Models;
+using com.SIMDispatcher.Shared.Options;
 using com.SIMDispatcher.Shared.Services;
 using DeviceId;
 using Meziantou.Framework.Win32;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using ReactiveUI.Fody.Helpers;
 using Serilog;
 using Syncfusion.Windows.Shared;
@@ -28,6 +30,8 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher;
 public class LauncherViewModel : BaseViewModel
 {
     private readonly LogonService logonService;
+
+    private readonly string updateVersionInformationUri;
 
     private bool shownUserRenameWindow;
 
@@ -60,9 +64,11 @@ public class LauncherViewModel : BaseViewModel
         SessionsView sessionsView,
         CommandcentersView commandcentersView, 
         SettingsView settingsView, 
-        LoginView loginView
+        LoginView loginView,
+        IOptions<LogonOptions> logonOptions
     ){
         this.logonService = logonService;
+        updateVersionInformationUri = logonOptions.Value.UpdateVersionInformationUri;
         SessionsView = sessionsView;
         SettingsView = settingsView;
         CommandcentersView = commandcentersView;
@@ -239,7 +245,7 @@ public class LauncherViewModel : BaseViewModel
     {
         try
         {
-            updateVersionInformation = await GetUpdateVersionInformationAsync();
+            updateVersionInformation = await GetUpdateVersionInformationAsync(updateVersionInformationUri);
             if (updateVersionInformation == null)
             {
                 return;
@@ -291,12 +297,12 @@ public class LauncherViewModel : BaseViewModel
     /// Any failure, whether network or JSON, is logged and turned into null, and the caller treats
     /// null as "no update information".
     /// </summary>
-    private static async Task<UpdateVersionInformation> GetUpdateVersionInformationAsync()
+    private static async Task<UpdateVersionInformation> GetUpdateVersionInformationAsync(string uri)
     {
         try
         {
             using HttpClient httpClient = new HttpClient();
-            string s = await httpClient.GetStringAsync("https://updates.vendor-host.example/client/uvi.json");
+            string s = await httpClient.GetStringAsync(uri);
             return JsonSerializer.Deserialize<UpdateVersionInformation>(s);
         }
         catch (Exception ex)
