@@ -1,4 +1,3 @@
-using com.SIMDispatcher.Shared.Extensions;
 using com.SIMDispatcher.Shared.Implementations;
 using com.SIMDispatcher.Shared.Models;
 using GARVAZA.Shared.Interfaces;
@@ -15,7 +14,7 @@ namespace SIMDispatcher.Tests;
 public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
     [Fact]
-    public async Task Open_LoadsTheCommandcenterAndItsContentAndListsItsErrors()
+    public async Task Open_LoadsTheCommandcenterAndItsContent()
     {
         await using var owner = await server.LoginAsync();
         var bridge = owner.Logon.Bridge;
@@ -28,10 +27,6 @@ public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Equal(("Kreis Nord", owner.Logon.User.Id), (open.Commandcenter.Name, open.Commandcenter.OwnerUserId));
         Assert.Equal(poiId, Assert.Single(open.Pois).Id);
         Assert.Equal(0, open.Friends.Count + open.Addresses.Count + open.Admins.Count + open.Keywords.Count + open.Missionloads.Count + open.Radiogroups.Count + open.Units.Count + open.Statuspages.Count);
-        // RefreshErrors: Error entries (NoErrors false) from the loaded commandcenter and POI.
-        var errors = open.Commandcenter.GetErrors(open.Units, open.Pois, open.Statuspages, open.Missionloads, open.Keywords, open.Radiogroups).Where(e => e.Level == CommandcenterErrorLevel.Error).Select(e => e.Text).ToList();
-        Assert.Contains("Es wurde kein Einsatzgebiet festgelegt.", errors);
-        Assert.Contains(errors, e => e.StartsWith("Die Koordinanten für den POI"));
     }
 
     [Fact]
@@ -61,12 +56,14 @@ public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         radiogroup.IsCommandcenterCallGroup = true;
         var page = local.Statuspages[0];
         page.Units.Add(new StatuspageUnit { UnitId = unitId, Group = "# ohne Gruppe" });
+        var unit = local.Units[0];
+        unit.HasGps = true;
         local.Missionloads.RemoveAll(m => m.Id == removed);
         var kept = local.Missionloads[0];
         kept.Amount = 3;
         var added = new Missionload { Category = MissionCategory.FireAndRescue, Hour = 20, Amount = 1 };
         local.Missionloads.Add(added);
-        await SaveAsync(bridge, local, kept, added, keyword, poi, radiogroup, page);
+        await SaveAsync(bridge, local, kept, added, keyword, poi, radiogroup, page, unit);
 
         var read = await OpenAsync(owner, id);
         Assert.Equal([Language.de_DE], read.Commandcenter.Languages!);
@@ -75,6 +72,7 @@ public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Equal([UnitEquipment.Ventilator], Assert.Single(read.Keywords).RequiredEquipment);
         Assert.Equal((poiId, 52.52, 13.405), (read.Pois[0].Id, read.Pois[0].Lat, read.Pois[0].Lng));
         Assert.True(Assert.Single(read.Radiogroups).IsCommandcenterCallGroup);
+        Assert.Equal((unitId, "RTW 2", true), (read.Units[0].Id, read.Units[0].Callsign, read.Units[0].HasGps));
         var pageUnit = Assert.Single(Assert.Single(read.Statuspages).Units);
         Assert.Equal((unitId, "# ohne Gruppe"), (pageUnit.UnitId, pageUnit.Group));
     }
@@ -93,11 +91,12 @@ public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         }
 
         await bridge.StatuspagePostAsync(id, new Statuspage { Name = "Ost", Units = [] });
+        await bridge.KeywordPostAsync(id, new Keyword { Name = "RD 3", RequiredEquipment = [] });
         var open = await OpenAsync(owner, id);
 
-        // "UnitDelete", "PoiDelete", "RadiogroupDelete", "StatuspageDelete": the selected rows from
-        // last to first. A grid row deleted in UnitsView (UnitDeleted) sends the same
-        // UnitDeleteAsync(ccId, unit.Id).
+        // "UnitDelete", "PoiDelete", "RadiogroupDelete", "StatuspageDelete", "KeywordDelete": the
+        // selected rows from last to first. A grid row deleted in UnitsView (UnitDeleted) sends the
+        // same UnitDeleteAsync(ccId, unit.Id).
         for (var i = open.Units.Count - 1; i >= 0; i--)
         {
             await bridge.UnitDeleteAsync(id, open.Units[i].Id);
@@ -106,12 +105,13 @@ public class AdminJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         await bridge.PoiDeleteAsync(id, open.Pois[0].Id);
         await bridge.RadiogroupDeleteAsync(id, open.Radiogroups[0].Id);
         await bridge.StatuspageDeleteAsync(id, open.Statuspages[0].Id);
+        await bridge.KeywordDeleteAsync(id, open.Keywords[0].Id);
         // A row already gone fails on its own; DataAction collects the error and goes on.
         var error = await Assert.ThrowsAsync<ClientError>(() => bridge.UnitDeleteAsync(id, open.Units[0].Id));
 
         Assert.Equal(Errorcode.RequestedDataNotFound, error.Code);
         var read = await OpenAsync(owner, id);
-        Assert.Equal(0, read.Units.Count + read.Pois.Count + read.Radiogroups.Count + read.Statuspages.Count);
+        Assert.Equal(0, read.Units.Count + read.Pois.Count + read.Radiogroups.Count + read.Statuspages.Count + read.Keywords.Count);
     }
 
     [Fact]

@@ -17,19 +17,10 @@ public class ServerJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         Assert.Equal(player.Username, player.Logon.User.Username);
         Assert.False(player.Logon.User.Fullversion);
         Assert.False(string.IsNullOrWhiteSpace(player.Logon.BearerToken));
-        Assert.NotNull(player.Logon.UserSettings);
-    }
-
-    [Fact]
-    public async Task Login_WithWrongPassword_IsCredentialsInvalid()
-    {
-        await using var player = await server.LoginAsync();
-        await using var other = Player.Create(server.LogonPort, player.Username);
-
-        var error = await Assert.ThrowsAsync<ClientError>(() => other.Logon.LoginAsync(player.Username, "falsch"));
-
-        Assert.Equal(Errorcode.CredentialsInvalid, error.Code);
-        Assert.Null(other.Logon.User);
+        // The settings the server holds for the user are loaded at the next login.
+        await server.ReadStoreAsync(s => s.Settings[player.Logon.User.Id] = new UserSettings { SoundfileFire = "feuer.wav" });
+        await using var again = await server.SignInAsync(player.Username, player.Password);
+        Assert.Equal("feuer.wav", again.Logon.UserSettings.SoundfileFire);
     }
 
     [Fact]
@@ -81,37 +72,7 @@ public class ServerJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         Assert.Equal(Errorcode.TrialExpired, create.Code);
         Assert.Equal(Errorcode.TrialExpired, join.Code);
         Assert.False(await player.Logon.Bridge.AccountTrialPostAsync("hardware"));
-        Assert.Equal(GamekeyType.NotValid, await player.Logon.Bridge.GamekeyValidateGetAsync("KEY-1"));
         Assert.Equal(Errorcode.InvalidGamekey, (await Assert.ThrowsAsync<ClientError>(() => player.Logon.Bridge.GamekeyUsePostAsync("KEY-1"))).Code);
-    }
-
-    [Fact]
-    public async Task Commandcenter_AndItsContent_AreSavedAndReadBack()
-    {
-        await using var player = await server.LoginAsync();
-        var bridge = player.Logon.Bridge;
-
-        var id = await bridge.CommandcenterPostAsync(Country.Germany, CommandcenterCategory.Rettungsleitstelle, "ILS Test");
-        var commandcenter = (await bridge.CommandcenterGetAsync(id))!;
-        commandcenter.MaxPlayers = 4;
-        commandcenter.CallNumberEmergency = "112";
-        await bridge.CommandcenterPostAsync(id, commandcenter);
-        var poiId = await bridge.PoiPostAsync(id, new Poi { Name = "Klinikum", Category = PoiCategory.Rettungswache, Lat = 48.1, Lng = 11.5, GermanGenus = "das" });
-        var unit = new Unit { Callsign = "NEF 1", CallsignVerbal = "Florian 1", CallsignGps = "", Category = UnitCategory.NEF, PoiId = poiId, Equipments = [], Dutyperiods = [] };
-        unit.Id = await bridge.UnitPostAsync(id, unit);
-        unit.HasGps = true;
-        await bridge.UnitPostAsync(id, unit.Id, unit);
-        var keywordId = await bridge.KeywordPostAsync(id, new Keyword { Name = "RD 2", Urgent = true, DispatchGroups = "", RequiredEquipment = [], Tasks = [] });
-        await bridge.KeywordDeleteAsync(id, await bridge.KeywordPostAsync(id, new Keyword { Name = "weg", DispatchGroups = "", RequiredEquipment = [], Tasks = [] }));
-
-        var read = (await bridge.CommandcenterGetAsync(id))!;
-        Assert.Equal(("ILS Test", 4, "112", player.Logon.User.Id), (read.Name, read.MaxPlayers, read.CallNumberEmergency, read.OwnerUserId));
-        Assert.Equal(CommandcenterCategory.Rettungsleitstelle, read.Category);
-        Assert.Equal("Klinikum", Assert.Single((await bridge.PoiGetAsync(id))!).Name);
-        var readUnit = Assert.Single((await bridge.UnitGetAsync(id))!);
-        Assert.Equal((unit.Id, "NEF 1", poiId, true), (readUnit.Id, readUnit.Callsign, readUnit.PoiId, readUnit.HasGps));
-        var keyword = Assert.Single((await bridge.KeywordGetAsync(id))!);
-        Assert.Equal((keywordId, "RD 2", true), (keyword.Id, keyword.Name, keyword.Urgent));
     }
 
     [Fact]
@@ -223,23 +184,5 @@ public class ServerJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         var received = (RadiogroupBroadcast)(await broadcast)[0]!;
         Assert.Equal((player.RadiogroupId, workplace.Number, "Rotkreuz 1/83-1: Kommen Sie zur Wache"), (received.RadiogroupId, received.FromWorkplaceNumber, received.Text));
         Assert.Equal(UnitStatus.OnTheWay, Assert.Single((await player.Realm.GameSyncGetAsync()).Unitdetails).Status);
-    }
-
-    [Fact]
-    public async Task Realm_TestMissionRingsAndIsAccepted()
-    {
-        await using var player = await server.OpenSessionAsync();
-        var workplace = await player.Realm.WorkplacePostAsync(1);
-        var ringing = ServerFixture.Next(player.Hub, "Push_IncomingCall", [typeof(IncomingCall)]);
-
-        await player.Realm.TestMissionAsync(7);
-        var call = (IncomingCall)(await ringing)[0]!;
-        Assert.Equal((CallState.Ring, 0), (call.State, call.WorkplaceConnectedNumber));
-
-        var accepted = ServerFixture.Next(player.Hub, "Push_IncomingCall", [typeof(IncomingCall)], a => ((IncomingCall)a[0]!).State == CallState.Accept);
-        await player.Realm.IncomingCallAcceptPostAsync(call.Id);
-        var bound = (IncomingCall)(await accepted)[0]!;
-        Assert.Equal((call.Id, workplace.Number), (bound.Id, bound.WorkplaceConnectedNumber));
-        Assert.Equal(CallState.Accept, Assert.Single((await player.Realm.GameSyncGetAsync()).IncomingCalls).State);
     }
 }

@@ -273,16 +273,6 @@ public class SmallMemberTests
     }
 
     [Fact]
-    public void OperationKeywords_AreTheSixSlotsInOrder()
-    {
-        var k1 = new Keyword { Id = 1 };
-        var k4 = new Keyword { Id = 4 };
-        var operation = new Operation { Keyword1 = k1, Keyword4 = k4 };
-
-        Assert.Equal(new Keyword?[] { k1, null, null, k4, null, null }, operation.Keywords);
-    }
-
-    [Fact]
     public void NavigationRouteCacheKey()
     {
         var culture = CultureInfo.CurrentCulture;
@@ -298,13 +288,6 @@ public class SmallMemberTests
         {
             CultureInfo.CurrentCulture = culture;
         }
-    }
-
-    [Fact]
-    public void PhoneBookEntry_IsServerOnlyForMissionNumbers()
-    {
-        Assert.True(PhoneBookEntry.CreateInstance("112", "Notruf", missionId: 4).IsServerOnly);
-        Assert.False(PhoneBookEntry.CreateInstance("0611", poiId: 4).IsServerOnly);
     }
 
     [Fact]

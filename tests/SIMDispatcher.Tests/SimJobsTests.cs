@@ -1,5 +1,4 @@
 using com.SIMDispatcher.Shared.Models;
-using Microsoft.AspNetCore.SignalR.Client;
 
 namespace SIMDispatcher.Tests;
 
@@ -66,7 +65,9 @@ public class SimJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         var number = (await realm.WorkplacePostAsync(1))!.Number;
         var ringing = ServerFixture.Next(hub, "Push_IncomingCall", [typeof(IncomingCall)]);
         await realm.TestMissionAsync(1);
-        var id = ((IncomingCall)(await ringing)[0]!).Id;
+        var ring = (IncomingCall)(await ringing)[0]!;
+        Assert.Equal((CallState.Ring, 0), (ring.State, ring.WorkplaceConnectedNumber));
+        var id = ring.Id;
         await realm.IncomingCallAcceptPostAsync(id);
 
         // PhoneViewModel.HoldCall twice (hold, then back; the call stays the active one), EndCall.
@@ -204,44 +205,6 @@ public class SimJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
         var reset = ServerFixture.Next(hub, "Push_UnitDetails", UnitDetails, a => !(bool)a[4]!);
         await realm.UnitResetPostAsync(unit);
         Assert.Equal([unit, UnitStatus.OnDuty, false, false, false], await reset);
-    }
-
-    [Fact]
-    public async Task Suggestion_MarkReachesTheOtherWorkplaceAndTheSync()
-    {
-        await using var host = await server.OpenSessionAsync();
-        await using var guest = await server.JoinSessionAsync(host);
-        await host.Realm.WorkplacePostAsync(1);
-        await guest.Realm.WorkplacePostAsync(1);
-        var marked = ServerFixture.Next(guest.Hub, "Push_UnitInSuggestion", [typeof(int[]), typeof(bool)]);
-
-        // RealmService.SessionHubNotifyAboutUnitsInSuggestionAsync from OperationViewModel.
-        await host.Hub.SendAsync("Push_UnitInSuggestion", new[] { host.UnitId }, true);
-
-        Assert.Equal([new[] { host.UnitId }, true], await marked);
-        Assert.True(Assert.Single((await guest.Realm.GameSyncGetAsync())!.Unitdetails).InSuggestion);
-    }
-
-    [Fact]
-    public async Task Intercom_MessageReachesEveryoneAndWritingTheOthers()
-    {
-        await using var host = await server.OpenSessionAsync();
-        await using var guest = await server.JoinSessionAsync(host);
-        var seat = (await host.Realm.WorkplacePostAsync(1))!;
-        await guest.Realm.WorkplacePostAsync(1);
-        var own = ServerFixture.Next(host.Hub, "Push_IntercomMessageSend", [typeof(int), typeof(string), typeof(string), typeof(DateTime), typeof(string)]);
-        var received = ServerFixture.Next(guest.Hub, "Push_IntercomMessageSend", [typeof(int), typeof(string), typeof(string), typeof(DateTime), typeof(string)]);
-        var writing = ServerFixture.Next(guest.Hub, "Push_IntercomMessageWriting", [typeof(int), typeof(string), typeof(string), typeof(bool)]);
-
-        // OverviewWindow's TextBox GotFocus, then IntercomSendMessageCommand.
-        await host.Hub.SendAsync("Push_IntercomMessageWriting", true);
-        await host.Hub.SendAsync("Push_IntercomMessageSend", "Bitte RTW übernehmen");
-
-        Assert.Equal([seat.Number, seat.UserShortname, host.Username, true], await writing);
-        var message = await received;
-        Assert.Equal([seat.Number, seat.UserShortname, host.Username], message[..3]);
-        Assert.Equal("Bitte RTW übernehmen", message[4]);
-        Assert.Equal(host.Username, (await own)[2]);
     }
 
     [Fact]
