@@ -25,9 +25,10 @@ public static class LogonApi
         var api = app.MapGroup("/api").RequireHost(host);
         var developers = app.Configuration.GetValue("Developers", "")!.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries);
 
-        // The client reads it with System.Text.Json's defaults (PascalCase, case-sensitive).
+        // Written once, with System.Text.Json's defaults (PascalCase), as the client reads it.
         var clientVersion = Version.Parse(app.Configuration.GetValue("ClientVersion", "1.0.0.0")!);
-        app.MapGet("/client/uvi.json", () => Results.Json(new UpdateVersionInformation { AssemblyVersion = clientVersion, Title = $"SIM Dispatcher {clientVersion}" }, new JsonSerializerOptions())).RequireHost(host).AllowAnonymous();
+        var updateFile = JsonSerializer.Serialize(new UpdateVersionInformation { AssemblyVersion = clientVersion, Title = $"SIM Dispatcher {clientVersion}" });
+        app.MapGet("/client/uvi.json", () => Results.Text(updateFile, "application/json")).RequireHost(host).AllowAnonymous();
         api.MapGet("hello", () => Results.Ok()).AllowAnonymous();
 
         // Account and login. Passwords are compared as the client sends them (AES Base64 text
