@@ -76,6 +76,12 @@ public class CoordinatesTests
         Assert.Equal(69.09 * 1609.34, a.DistanceTo(b, Coordinates.UnitOfLength.Meters), 4);
         Assert.Equal(69.09 * 0.8684, a.DistanceTo(b, Coordinates.UnitOfLength.NauticalMiles), 6);
     }
+
+    [Fact]
+    public void DistanceTo_SamePointIsZero()
+    {
+        Assert.Equal(0, new Coordinates(47.06, 15.44).DistanceTo(new Coordinates(47.06, 15.44)), 3);
+    }
 }
 
 public class StringExtensionsTests
@@ -85,6 +91,7 @@ public class StringExtensionsTests
     {
         Assert.Equal("Wache 1", "<b>Wache 1</b> und <b>Wache 2</b>".GetBetween("<b>", "</b>"));
         Assert.Equal("", "ohne Marker".GetBetween("[", "]"));
+        Assert.Equal("", "a]b[c".GetBetween("[", "]"));
         Assert.Throws<ArgumentNullException>(() => " ".GetBetween("[", "]"));
         Assert.Throws<ArgumentNullException>(() => "a[b]".GetBetween("", "]"));
         Assert.Throws<ArgumentNullException>(() => "a[b]".GetBetween("[", " "));
@@ -201,6 +208,15 @@ public class DateTimeExtensionsTests
         Assert.Equal(default, sun.Sunrise);
         Assert.Equal(default, sun.Sunset);
     }
+
+    [Fact]
+    public void CalculateSun_FarWestOrEastGivesTimesOnAnotherDay()
+    {
+        // The times are on the clock the 8 and 20 hour bases imply (51N 10E), so New York's
+        // sunset falls early on the next day and Tokyo's sunrise late on the day before.
+        Assert.Equal(new DateTime(2024, 6, 22), new CalculateSun(40.7, -74, 2024, 6, 21).Sunset.Date);
+        Assert.Equal(new DateTime(2024, 6, 20), new CalculateSun(35.7, 139.7, 2024, 6, 21).Sunrise.Date);
+    }
 }
 
 public class ListExtensionsTests
@@ -282,5 +298,17 @@ public class PListTests
         Assert.Same(items, list.Items);
         Assert.Equal(new[] { "a", "b" }, list.Items);
         Assert.Equal((2, 5, 20, 93), (list.CurrentPage, list.Pages, list.ItemsPerPage, list.TotalItems));
+    }
+
+    [Fact]
+    public void Update_NotifiesThePaging()
+    {
+        var list = new PList<string>();
+        var changed = new List<string?>();
+        ((System.ComponentModel.INotifyPropertyChanged)list).PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        list.Update(new PList<string> { CurrentPage = 2, Pages = 5, ItemsPerPage = 20, TotalItems = 93 });
+
+        Assert.Equal(new[] { "CurrentPage", "Pages", "ItemsPerPage", "TotalItems" }, changed);
     }
 }

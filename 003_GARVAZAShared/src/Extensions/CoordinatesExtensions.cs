@@ -29,8 +29,9 @@ namespace GARVAZA.Shared.Extensions
             double dist =
                 Math.Sin(baseRad) * Math.Sin(targetRad) + Math.Cos(baseRad) *
                 Math.Cos(targetRad) * Math.Cos(thetaRad);
-            // Rounding can push the cosine just above 1 for identical points, giving NaN.
-            dist = Math.Acos(dist);
+            // Rounding can push the cosine just above 1 for identical points; it is clamped so
+            // Acos gives 0 and not NaN.
+            dist = Math.Acos(Math.Clamp(dist, -1, 1));
 
             dist = dist * 180 / Math.PI;
             // Degrees times 60 gives nautical miles; times 1.1515 gives statute miles, e.g. 1

@@ -30,7 +30,7 @@ namespace GARVAZA.Shared.Extensions
             }
             if (delta < 24 * 60 * 60)
             {
-                return "vor " + ts.Hours + " Stunden";
+                return ts.Hours == 1 ? "vor 1 Stunde" : "vor " + ts.Hours + " Stunden";
             }
             if (delta < 48 * 60 * 60)
             {

@@ -73,8 +73,10 @@ namespace GARVAZA.Shared.Extensions
 
             int iStart = source.IndexOf(start, 0, StringComparison.Ordinal) + start.Length;
             // The end marker is searched only after the first start marker; if it occurs only
-            // before it, iEnd is -1 and Substring throws.
+            // before it, the result is empty too.
             int iEnd = source.IndexOf(end, iStart, StringComparison.Ordinal);
+            if (iEnd == -1)
+                return "";
 
             return source.Substring(iStart, iEnd - iStart);
         }
@@ -228,7 +230,13 @@ namespace GARVAZA.Shared.Extensions
                 return false;
             }
 
-            // Only the part after the first '@' is checked; it needs 3+ characters and a dot.
+            // Something must stand before the first '@'; the part after it needs 3+ characters and
+            // a dot.
+            if (source.StartsWith("@"))
+            {
+                return false;
+            }
+
             var lastPart = source.Split('@')[1];
 
             if (lastPart.Length < 3)

@@ -48,8 +48,8 @@ namespace GARVAZA.Shared.Models
             var rightH = (int)t;
             var rightM = (int)((t - rightH) * 60);
 
-            // An hour of 24 or more, or below 0, would make this constructor throw.
-            Sunrise = new DateTime(year, month, day, rightH, rightM, 0);
+            // An hour of 24 or more, or below 0, falls on the next or the previous day.
+            Sunrise = new DateTime(year, month, day).AddHours(rightH).AddMinutes(rightM);
 
             t = 20 - (lng + ra - h) / 15;
 
@@ -57,7 +57,7 @@ namespace GARVAZA.Shared.Models
             var leftH = (int)t;
             var leftM = (int)((t - leftH) * 60);
 
-            Sunset = new DateTime(year, month, day, leftH, leftM, 0);
+            Sunset = new DateTime(year, month, day).AddHours(leftH).AddMinutes(leftM);
         }
     }
 }

@@ -1,9 +1,10 @@
 using System.Collections.ObjectModel;
+using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 
 namespace GARVAZA.Shared.Models
 {
-    public class PList<T>
+    public class PList<T> : ReactiveObject
     {
         [Reactive] public int CurrentPage { get; set; }
 

@@ -82,11 +82,12 @@ public class RestService : IRestService
 
         // The match is case-insensitive because header names are. Any existing entry is dropped
         // first, so the header is replaced and not added a second time.
-        if (client.DefaultParameters.Any(x =>
+        var existing = client.DefaultParameters.FirstOrDefault(x =>
                 !string.IsNullOrWhiteSpace(x.Name)
-                && x.Name.Equals(key, StringComparison.InvariantCultureIgnoreCase)))
+                && x.Name.Equals(key, StringComparison.InvariantCultureIgnoreCase));
+        if (existing != null)
         {
-            client.DefaultParameters.RemoveParameter(key, ParameterType.HttpHeader);
+            client.DefaultParameters.RemoveParameter(existing.Name!, ParameterType.HttpHeader);
         }
 
         // A null or blank value leaves the header removed, so passing no value is how a caller
