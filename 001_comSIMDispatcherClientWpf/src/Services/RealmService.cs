@@ -635,10 +635,9 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 						}
 						else
 						{
-							// A new resource takes its initial status from the matching vehicle.
-							// Single throws if the unit is unknown, and the outer catch then
-							// swallows it, so the resource is not added.
-							ressource.UnitStatus = Vehicles.Single(x => x.Unit.Id == ressource.UnitId).Status;
+							// A new resource takes its initial status from the matching vehicle; a
+							// unit left out of Vehicles gives it no status.
+							ressource.UnitStatus = Vehicles.SingleOrDefault(x => x.Unit.Id == ressource.UnitId)?.Status;
 
 							operation.Ressources.Add(ressource);
 						}
@@ -862,9 +861,9 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
                     {
 						var radiogroup = Radiogroups.Single(y => y.Id == x.RadiogroupId);
 						// A broadcast with FromWorkplaceNumber set is shown as sent by the
-						// command-center callsign. Otherwise FromUnitId must match a known
-						// vehicle, or Single throws into the catch.
-						radiogroup.LastBroadcastBy = x.FromWorkplaceNumber != null ? radiogroup.CommandcenterCallsign : Vehicles.Single(z => z.Unit.Id == x.FromUnitId).Unit.Callsign;
+						// command-center callsign. Otherwise it names the vehicle of FromUnitId,
+						// or no one for a unit left out of Vehicles.
+						radiogroup.LastBroadcastBy = x.FromWorkplaceNumber != null ? radiogroup.CommandcenterCallsign : Vehicles.SingleOrDefault(z => z.Unit.Id == x.FromUnitId)?.Unit.Callsign;
 
 						RadiogroupBroadcastReceived?.Invoke(this, new RadiogroupBroadcastReceivedEventArgs { RadiogroupBroadcast = x });
 					}
@@ -945,9 +944,13 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 
 			foreach (var unitdetail in data.Unitdetails)
 			{
-				// Vehicles must already be built by InitializeAsync. Unit details for an unknown
-				// unit make Single throw and abort the rest of the sync.
-				var vehicle = Vehicles.Single(x => x.Unit.Id == unitdetail.UnitId);
+				// Vehicles must already be built by InitializeAsync. Unit details for a unit left
+				// out of Vehicles are skipped.
+				var vehicle = Vehicles.SingleOrDefault(x => x.Unit.Id == unitdetail.UnitId);
+				if (vehicle == null)
+				{
+					continue;
+				}
 				vehicle.Status = unitdetail.Status;
 				vehicle.NoticeToMove = unitdetail.NoticeToMove;
 				vehicle.SpeakRequest = unitdetail.SpeakRequest;
@@ -964,7 +967,7 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 					// entries are stripped below. The filter skips nulls here.
 					foreach (var operationRessource in x.Ressources.Where(x => x != null && x.Finished == false))
 					{
-						operationRessource.UnitStatus = Vehicles.Single(x => x.Unit.Id == operationRessource.UnitId).Status;
+						operationRessource.UnitStatus = Vehicles.SingleOrDefault(x => x.Unit.Id == operationRessource.UnitId)?.Status;
 					}
 				}
 				if (x.Ressources != null)
@@ -1038,8 +1041,9 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 		Vehicles = new List<Client.Wpf.Models.Vehicle>();
 		foreach (var unit in gameContent.Units)
 		{
-			// Units whose home POI is not among the locations are left out of Vehicles. Hub pushes
-			// for them are then ignored or fail lookup.
+			// Units whose home POI is not among the locations are left out of Vehicles. Pushes and
+			// sync data for them find no vehicle: their details are skipped, and their resources
+			// and broadcasts get no status or callsign.
 			if (Locations.Any(x => x.Poi?.Id == unit.PoiId))
 			{
 				Vehicles.Add(new Client.Wpf.Models.Vehicle { Unit = unit, UnitHomePoi = Locations.Single(x => x.Poi?.Id == unit.PoiId).Poi });
@@ -1326,8 +1330,14 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 		}
 		// The watchkeeper timer is one-shot (infinite period). It re-arms itself only after its
 		// async work has finished. This stops overlapping StartAsync attempts when a reconnect
-		// takes longer than the 1 s interval.
-		tmHubWatchkeeper.Change(System.TimeSpan.FromSeconds(1), System.Threading.Timeout.InfiniteTimeSpan);
+		// takes longer than the 1 s interval. A service disposed meanwhile leaves it stopped.
+		try
+		{
+			tmHubWatchkeeper.Change(System.TimeSpan.FromSeconds(1), System.Threading.Timeout.InfiniteTimeSpan);
+		}
+		catch (System.ObjectDisposedException)
+		{
+		}
 	}
 
 	private async void TmPing_DoWork(System.Object state)

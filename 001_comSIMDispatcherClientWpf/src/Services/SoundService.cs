@@ -31,6 +31,12 @@ namespace com.SIMDispatcher.Client.Wpf.Services
 
         private readonly SoundPlayer playerSessionStatuschange;
 
+        /// <summary>
+        /// Counts DialStart and DialStop, so a dial tone stopped during its two seconds starts no
+        /// follow-up tone.
+        /// </summary>
+        private int dialCount;
+
         public SoundService(LogonService logonService)
         {
             this.logonService = logonService;
@@ -109,6 +115,7 @@ namespace com.SIMDispatcher.Client.Wpf.Services
 
         public void DialStop()
         {
+            dialCount++;
             playerDial.Stop();
         }
 
@@ -220,6 +227,7 @@ namespace com.SIMDispatcher.Client.Wpf.Services
         /// </summary>
         private async void PlayDial(bool notAvailable, bool notFound)
         {
+            var dial = ++dialCount;
             try
             {
                 //Phone dial sound on
@@ -230,9 +238,12 @@ namespace com.SIMDispatcher.Client.Wpf.Services
                 playerDial.Play();
 
                 // The dial tone plays for two seconds before the busy or ringing tone replaces it;
-                // DialStop during this wait does not cancel the delay, so the follow-up tone still
-                // starts looping afterwards.
+                // after a DialStop or another DialStart during this wait, this one stops here.
                 await Task.Delay(2000);
+                if (dial != dialCount)
+                {
+                    return;
+                }
 
                 //Tone
                 if (notAvailable || notFound)

@@ -29,4 +29,13 @@ public class BaseViewModel : ReactiveObject
     {
         return true;
     }
+
+    /// <summary>
+    /// Handler of RealmService.ConnectionStateChanged for the sim view models, named so that each
+    /// removes it again in its Dispose.
+    /// </summary>
+    protected void RealmService_ConnectionStateChanged(object sender, Services.RealmService.ConnectionStateChangedEventArgs args)
+    {
+        ConnectionLost = args.IsDisconnected;
+    }
 }

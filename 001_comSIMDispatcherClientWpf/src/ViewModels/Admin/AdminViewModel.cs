@@ -1384,6 +1384,8 @@ public class AdminViewModel : BaseViewModel
             if (await GetCordsAsync(Addresses.FirstOrDefault(x => x.Id == SelectedPoi.AddressId), SelectedPoi.StreetNumber) is not double[] cords || cords.Length != 2) return;
             SelectedPoi.Lat = cords[0];
             SelectedPoi.Lng = cords[1];
+            if (!changedPoi.Contains(SelectedPoi))
+                changedPoi.Add(SelectedPoi);
             MapCenter = new Location()
             {
                 Latitude = cords[0],

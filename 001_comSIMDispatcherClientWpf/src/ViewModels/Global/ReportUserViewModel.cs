@@ -40,8 +40,7 @@ public class ReportUserViewModel : BaseViewModel
     public event ReportedEventHandler Reported;
 
     /// <summary>
-    /// Async void: the rethrown exception is not awaited by anyone and surfaces as an unhandled
-    /// exception on the UI thread.
+    /// Async void: a failed report is shown as a toast and not rethrown.
     /// </summary>
     private async void Report(object obj)
     {
@@ -53,10 +52,13 @@ public class ReportUserViewModel : BaseViewModel
             Toast.Show("Vielen Dank. Die Meldung wird überprüft.", "Information", false);
             Reported?.Invoke(this, EventArgs.Empty);
         }
+        catch (ClientError error)
+        {
+            Toast.Show(error.Message, "Fehler", true);
+        }
         catch (Exception e)
         {
-            Console.WriteLine(e);
-            throw;
+            Toast.Show(logonService.HandleException(e).Message, "Fehler", true);
         }
     }
 }

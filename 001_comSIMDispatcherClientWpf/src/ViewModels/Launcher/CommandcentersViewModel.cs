@@ -334,8 +334,9 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher
 				{
 					// The saved id applies to the first load only, so a later change of country
 					// selects that country's first state. If the saved id is not among this
-					// country's states, SelectedState becomes null and Load does nothing.
-					SelectedState = States.FirstOrDefault((AddressState x) => x.StateId == selectStateId.Value);
+					// country's states, such as one saved for another country, the first state is
+					// selected too.
+					SelectedState = States.FirstOrDefault((AddressState x) => x.StateId == selectStateId.Value) ?? States.FirstOrDefault();
 					selectStateId = null;
 				}
 				else if (States.Count > 0)

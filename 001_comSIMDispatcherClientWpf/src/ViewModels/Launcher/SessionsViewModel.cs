@@ -259,7 +259,9 @@ public class SessionsViewModel : BaseViewModel
     private async void UserLoggedInOut()
     {
         UserId = logonService.User?.Id;
-        // Clears the throttle so the list is fetched for the new user at once.
+        // Drops the previous user's sessions and clears the throttle, so the list is fetched for
+        // the new user at once.
+        Sessions.Clear();
         lastSessionRefresh = null;
         await RefreshSessionsAsync();
     }

@@ -61,7 +61,7 @@ public class UserRenameViewModel : BaseViewModel
         }
         catch (Exception exception)
         {
-            logonService.HandleException(exception);
+            Toast.Show(logonService.HandleException(exception).Message, "Fehler", true);
         }
         finally
         {

@@ -29,6 +29,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
         private readonly SoundService soundService;
         private readonly SuggestionService suggestionService;
         private IDisposable? subscription;
+        private readonly IDisposable incomingCallSubscription;
 
         public OperationViewModel(RealmService realmService, LogonService logonService, SoundService soundService)
         {
@@ -58,7 +59,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
             RealmService.ShowOperationRequested += RealmService_ShowOperationRequested;
             RealmService.AddToSuggestionRequested += RealmService_AddToSuggestionRequested;
 
-            RealmService.ConnectionStateChanged += (_, args) => { ConnectionLost = args.IsDisconnected; };
+            RealmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
 
             // Commands
             CommandSuggest = new DelegateCommand<object>(Suggest, CanExecute);
@@ -124,7 +125,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
                       });
               });
 
-            realmService.WhenAnyValue(x => x.IncomingCallActive)
+            incomingCallSubscription = realmService.WhenAnyValue(x => x.IncomingCallActive)
                 .Subscribe(ActiveIncomingCallChanged);
         }
 
@@ -185,6 +186,8 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 
         public void Dispose()
         {
+            incomingCallSubscription.Dispose();
+            RealmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
             SelectedOperation = null;
             SelectedPatient = null;
             ActiveIncomingCall = null;
@@ -780,10 +783,9 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
             InputKeyword4 = "";
             InputKeyword5 = "";
             InputKeyword6 = "";
-            // Patients is cleared without a null check, unlike AddRmvPatient; a null list would
-            // throw here, and in this async void method nothing catches it.
-            SelectedOperation.Patients.Clear();
-            SelectedOperation.Tasks.Clear();
+            // The server may send no list at all, so a null list is left as it is.
+            SelectedOperation.Patients?.Clear();
+            SelectedOperation.Tasks?.Clear();
             await ClearSuggestionAsync();
         }
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -42,6 +43,7 @@ public class PhoneViewModel : BaseViewModel, IDisposable
     private readonly DispatcherTimer tmRingtone;
     private int? disconnectIncomingCallId;
     private DateTime? lastPlayRingtone;
+    private readonly CompositeDisposable subscriptions = new();
 
     public PhoneViewModel(RealmService realmService, LogonService logonService, SoundService soundService)
     {
@@ -50,9 +52,9 @@ public class PhoneViewModel : BaseViewModel, IDisposable
         this.soundService = soundService;
         // Both call sources write ActiveCall, so whichever subscription fires last decides what
         // the panel shows.
-        RealmService.WhenValueChanged(x => x.IncomingCallActive).Subscribe(ActiveIncomingCallChanged);
-        RealmService.WhenValueChanged(x => x.OutgoingCallActive).Subscribe(ActiveOutgoingCallChanged);
-        RealmService.ConnectionStateChanged += (sender, args) => { ConnectionLost = args.IsDisconnected; };
+        RealmService.WhenValueChanged(x => x.IncomingCallActive).Subscribe(ActiveIncomingCallChanged).DisposeWith(subscriptions);
+        RealmService.WhenValueChanged(x => x.OutgoingCallActive).Subscribe(ActiveOutgoingCallChanged).DisposeWith(subscriptions);
+        RealmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
         RealmService.PhoneAcceptFirstHotkey += RealmServiceOnPhoneAcceptFirstHotkey;
         RealmService.PhoneAcceptSelectedHotkey += RealmServiceOnPhoneAcceptSelectedHotkey;
         RealmService.PhoneHangupHotkey += RealmServiceOnPhoneHangupHotkey;
@@ -113,11 +115,12 @@ public class PhoneViewModel : BaseViewModel, IDisposable
     public bool IsDialing { get; set; }
 
     /// <summary>
-    /// Unhooks only the hotkey handlers and stops the timer; the value-changed subscriptions and
-    /// the ConnectionStateChanged lambda are not removed here.
+    /// Unhooks the call subscriptions and the realm service's handlers and stops the timer.
     /// </summary>
     public void Dispose()
     {
+        subscriptions.Dispose();
+        RealmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
         RealmService.PhoneAcceptFirstHotkey -= RealmServiceOnPhoneAcceptFirstHotkey;
         RealmService.PhoneAcceptSelectedHotkey -= RealmServiceOnPhoneAcceptSelectedHotkey;
         RealmService.PhoneHangupHotkey -= RealmServiceOnPhoneHangupHotkey;

@@ -33,10 +33,7 @@ public class RadioViewModel : BaseViewModel, IDisposable
         this.logonService = logonService;
         this.soundService = soundService;
         realmService.RadiogroupBroadcastReceived += RealmService_RadiogroupBroadcastReceived;
-        realmService.ConnectionStateChanged += delegate(object _, RealmService.ConnectionStateChangedEventArgs args)
-        {
-            ConnectionLost = args.IsDisconnected;
-        };
+        realmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
         HotkeyCommand = new DelegateCommand<object>(realmService.HotkeyHandler, CanExecute);
         SpeakerCommand = new DelegateCommand<object>(RadiogroupSpeaker, CanExecute);
         MicrophoneCommand = new DelegateCommand<object>(RadiogroupMicrophone, CanExecute);
@@ -146,6 +143,7 @@ public class RadioViewModel : BaseViewModel, IDisposable
     public void Dispose()
     {
         realmService.RadiogroupBroadcastReceived -= RealmService_RadiogroupBroadcastReceived;
+        realmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
     }
 
     #endregion

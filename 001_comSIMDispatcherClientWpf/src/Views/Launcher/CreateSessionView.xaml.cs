@@ -50,7 +50,7 @@ public partial class CreateSessionView
         else
         {
             // An existing start time is shown as date and time only when the field is empty.
-            maskedEdit.Value ??= $"{DateTime.Now:dd.MM.yy HH:mm}";
+            maskedEdit.Value ??= $"{viewModel.StartOn:dd.MM.yy HH:mm}";
         }
     }
 

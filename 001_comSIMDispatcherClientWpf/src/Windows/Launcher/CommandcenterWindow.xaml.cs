@@ -21,8 +21,10 @@ public partial class CommandcenterWindow : Window
   {
     DataContext = this.viewModel = viewModel;
 
-    // The window closes itself once a new session is requested through the logon service.
+    // The window closes itself once a new session is requested through the logon service, and
+    // stops listening when it is closed.
     logonService.RequestedNewSession += LogonService_RequestedNewSession;
+    Closed += (_, _) => logonService.RequestedNewSession -= LogonService_RequestedNewSession;
     Loaded += (_, _) => viewModel.RefreshCommand.Execute(null);
 
     InitializeComponent();
@@ -30,8 +32,6 @@ public partial class CommandcenterWindow : Window
 
   private void LogonService_RequestedNewSession(object sender, EventArgs e)
   {
-    // The subscription is never removed, so the service keeps a reference to this window after it
-    // closes.
     Close();
   }
 

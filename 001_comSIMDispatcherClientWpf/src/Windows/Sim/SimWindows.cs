@@ -105,7 +105,7 @@ namespace com.SIMDispatcher.Client.Wpf.Windows.Sim
 
             // Commas become dots so that "05,03,24 14:30" parses like "05.03.24 14:30". Any other
             // input, including an empty field, clears the pickup time and the field.
-            if (DateTime.TryParseExact(input.Value.ToString().Replace(",", "."), "dd.MM.yy HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            if (DateTime.TryParseExact(input.Value?.ToString().Replace(",", "."), "dd.MM.yy HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
             {
                 await viewModel.ChangePickupOnAsync(date);
             }
@@ -189,6 +189,9 @@ namespace com.SIMDispatcher.Client.Wpf.Windows.Sim
         private void KeywordInput_OnLostFocus(object sender, RoutedEventArgs e)
         {
             var sfTextBox = (SfTextBoxExt)sender;
+            if (viewModel.SelectedOperation == null)
+                return;
+
             // The name match ignores case. When no keyword matches, null is assigned, which clears
             // that slot.
             var keyword = realmService.Keywords.FirstOrDefault(x => x.Name.Equals(sfTextBox.Text, StringComparison.InvariantCultureIgnoreCase));
