@@ -77,6 +77,24 @@ public class LauncherJobsTests(ServerFixture server) : IClassFixture<ServerFixtu
     }
 
     [Fact]
+    public async Task Logout_DuringATokenRefreshIsNotUndoneByIt()
+    {
+        await using var player = await server.LoginAsync();
+
+        // The server answers no request while its gate is held, so the refresh that the timer
+        // starts within a second is still under way when the user logs out.
+        await server.Store.Gate.WaitAsync();
+        player.Logon.ForceRefreshToken = true;
+        await Task.Delay(1500);
+        await player.Logon.LogoutAsync();
+        server.Store.Gate.Release();
+        await Task.Delay(1500);
+
+        Assert.Null(player.Logon.User);
+        Assert.Null(player.Logon.BearerToken);
+    }
+
+    [Fact]
     public async Task ForcedRename_RaisesLoggedInAgainWithTheNewName()
     {
         await using var player = await server.LoginAsync();

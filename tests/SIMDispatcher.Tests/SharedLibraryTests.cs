@@ -49,6 +49,7 @@ public class EnumDisplayTests
         Assert.Equal("Leitstelle für Rettungsdienst", Text(CommandcenterCategory.Einsatzleitstelle));
         Assert.Equal("Username or Password incorrect.", Text(Errorcode.CredentialsInvalid));
         Assert.Equal("Germany", Text(Country.Germany));
+        Assert.Equal("NotSet", Text(PoiCategory.NotSet));
     }
 
     [Fact]
@@ -279,6 +280,8 @@ public class DutyPeriodTests
     [InlineData(0, 16, 29, "Day")]
     [InlineData(0, 16, 30, null)]
     [InlineData(0, 7, 0, null)]
+    [InlineData(0, 21, 0, "Night")]
+    [InlineData(1, 20, 30, null)]
     [InlineData(1, 3, 0, "Night")]
     [InlineData(1, 5, 59, "Night")]
     [InlineData(1, 6, 0, null)]
@@ -306,8 +309,10 @@ public class DutyPeriodTests
         Assert.Equal(Monday.AddHours(8), unit.GametimeUpcomingStartOfShift(Monday.AddHours(7)));
         Assert.Equal(Monday.AddHours(20), unit.GametimeUpcomingStartOfShift(Monday.AddHours(10)));
         Assert.Null(unit.GametimeUpcomingStartOfShift(Monday.AddHours(21)));
+        Assert.Null(unit.GametimeUpcomingStartOfShift(Monday.AddDays(1).AddHours(3)));
         Assert.Equal(Monday.AddHours(16.5), unit.GametimeUpcomingEndOfShift(Monday.AddHours(12)));
         Assert.Equal(Monday.AddDays(1).AddHours(6), unit.GametimeUpcomingEndOfShift(Monday.AddDays(1).AddHours(3)));
+        Assert.Equal(Monday.AddDays(1).AddHours(6), unit.GametimeUpcomingEndOfShift(Monday.AddHours(21)));
         Assert.Null(unit.GametimeUpcomingEndOfShift(Monday.AddHours(17)));
     }
 }

@@ -474,19 +474,19 @@ public static class CommandcenterExtensions
 
                         foreach (var dutyperiod in unit.Dutyperiods)
                         {
-                            // Hour 24 and minute 60 pass these bounds on purpose or otherwise, so
-                            // only negatives, hours above 24 and minutes above 60 are flagged.
+                            // Hour 24 passes these bounds on purpose (an end at midnight), so only
+                            // negatives, hours above 24 and minutes above 59 are flagged.
                             bool bosInvalid = dutyperiod.HourEnd > 24 || dutyperiod.HourEnd < 0 ? true : false;
 
                             if (dutyperiod.HourStart > 24 || dutyperiod.HourStart < 0)
                             {
                                 bosInvalid = true;
                             }
-                            if (dutyperiod.MinuteStart > 60 || dutyperiod.MinuteStart < 0)
+                            if (dutyperiod.MinuteStart > 59 || dutyperiod.MinuteStart < 0)
                             {
                                 bosInvalid = true;
                             }
-                            if (dutyperiod.MinuteEnd > 60 || dutyperiod.MinuteEnd < 0)
+                            if (dutyperiod.MinuteEnd > 59 || dutyperiod.MinuteEnd < 0)
                             {
                                 bosInvalid = true;
                             }

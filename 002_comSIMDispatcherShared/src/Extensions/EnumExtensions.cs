@@ -7,8 +7,8 @@ namespace com.SIMDispatcher.Shared.Extensions
     {
         /// <summary>
         /// Looks up the label in the resource set named after the enum type, in the given culture.
-        /// An unknown culture name falls back to "en". A missing resource set falls back to the
-        /// Display attribute.
+        /// An unknown culture name falls back to "en". A missing resource set or key falls back to
+        /// the Display attribute.
         /// </summary>
         public static string GetDisplayDescription(this Enum e, string cultureName)
         {
@@ -39,9 +39,8 @@ namespace com.SIMDispatcher.Shared.Extensions
 
                 try
                 {
-                    // A missing key in an existing resource set returns null rather than throwing,
-                    // so the result can be null even though the return type is non-nullable.
-                    result = manager.GetString(e.ToString(), culture);
+                    // A missing key in an existing resource set returns null rather than throwing.
+                    result = manager.GetString(e.ToString(), culture) ?? e.GetDisplayDescription();
                 }
                 catch (System.Resources.MissingManifestResourceException)
                 {

@@ -33,9 +33,9 @@ public static class UnitExtensions{
     }
 
     /// <summary>
-    /// Returns today's first period start strictly after the current hour and minute, in list
-    /// order, so an earlier-listed later period wins over a later-listed earlier one; any exception
-    /// yields null.
+    /// Returns the first start of a period of today strictly after the current hour and minute, in
+    /// list order, so an earlier-listed later period wins over a later-listed earlier one; any
+    /// exception yields null.
     /// </summary>
     public static DateTime? GametimeUpcomingStartOfShift(this Unit unit, DateTime currentGametime)
     {
@@ -45,8 +45,9 @@ public static class UnitExtensions{
             if (dutyperiods == null) return null;
             foreach (var d in dutyperiods)
             {
-                // A start equal to the current minute does not count as upcoming.
-                if (d.HourStart > currentGametime.Hour || (d.HourStart == currentGametime.Hour && d.MinuteStart > currentGametime.Minute))
+                // A start equal to the current minute does not count as upcoming. The previous
+                // day's overnight periods in the list start on no time today.
+                if (d.Day == currentGametime.DayOfWeek && (d.HourStart > currentGametime.Hour || (d.HourStart == currentGametime.Hour && d.MinuteStart > currentGametime.Minute)))
                 {
                     return new DateTime(currentGametime.Year, currentGametime.Month, currentGametime.Day, d.HourStart,
                         d.MinuteStart, 0);
@@ -62,7 +63,8 @@ public static class UnitExtensions{
     }
 
     /// <summary>
-    /// The end is placed on the current date even when the period ends after midnight.
+    /// The end is placed on the current date, or on the next one for a period that started today
+    /// and ends after midnight.
     /// </summary>
     public static DateTime? GametimeUpcomingEndOfShift(this Unit unit, DateTime currentGametime)
     {
@@ -70,8 +72,9 @@ public static class UnitExtensions{
         {
             var dutyperiod = unit.CurrentDutyPeriod(currentGametime);
             if (dutyperiod == null) return null;
-            return new DateTime(currentGametime.Year, currentGametime.Month, currentGametime.Day, dutyperiod.HourEnd,
+            var end = new DateTime(currentGametime.Year, currentGametime.Month, currentGametime.Day, dutyperiod.HourEnd,
                 dutyperiod.MinuteEnd, 0);
+            return dutyperiod.Day == currentGametime.DayOfWeek && dutyperiod.HourEnd <= dutyperiod.HourStart ? end.AddDays(1) : end;
         }
         catch
         {
@@ -93,11 +96,15 @@ public static class UnitExtensions{
         // standard duty period
         foreach (var dutyperiod in dutyperiods)
         {
+            // Only periods that start today; the previous day's overnight periods are checked
+            // below.
+            if (dutyperiod.Day != gametime.DayOfWeek) continue;
+
             // Start bounds are exclusive: a period starting exactly at the current minute is not
-            // yet current.
+            // yet current. A period that ends after midnight lasts to the end of today.
             if (dutyperiod.HourStart < gametime.Hour)
             {
-                if (dutyperiod.HourEnd > gametime.Hour)
+                if (dutyperiod.HourEnd > gametime.Hour || dutyperiod.HourEnd <= dutyperiod.HourStart)
                     return dutyperiod;
                 if (dutyperiod.HourEnd == gametime.Hour && dutyperiod.MinuteEnd > gametime.Minute)
                     return dutyperiod;

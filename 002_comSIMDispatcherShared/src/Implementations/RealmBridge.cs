@@ -293,7 +293,7 @@ public class RealmBridge : IRealmBridge
         {
             // A null time gives a null parameter value. A given time is formatted as "2024-01-05
             // 13:07:00" using 24-hour clock and no offset; the caller must pass UTC.
-            var result = await _restService.ExecuteAsync("shutdown", Method.Post, new RestParams("utcTime", utcTime?.ToString("yyyy-MM-dd HH:mm:ss")));
+            var result = await _restService.ExecuteAsync("shutdown", Method.Post, new RestParams("utcTime", utcTime?.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
             ProcessResult(result);
         }
         catch (Exception ex)

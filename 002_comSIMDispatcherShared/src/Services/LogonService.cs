@@ -32,6 +32,12 @@ public class LogonService : IDisposable
     private string loginPassword;
 
     /// <summary>
+    /// Counts the resets of the login, so a login that was under way during a logout or another
+    /// login does not restore its result afterwards.
+    /// </summary>
+    private int loginResets;
+
+    /// <summary>
     /// Starts true so that the first watchkeeper pass raises ConnectionStateChanged once the
     /// broadcast hub is connected.
     /// </summary>
@@ -281,6 +287,7 @@ public class LogonService : IDisposable
                 return;
             }
 
+            var resets = loginResets;
             LoginResult loginResult;
             // A token that has not yet expired is refreshed; if that fails, or the token has run
             // out, a full username login is done with the stored credentials.
@@ -298,6 +305,11 @@ public class LogonService : IDisposable
             else
             {
                 loginResult = await LoginByUsernameAsync();
+            }
+
+            if (resets != loginResets)
+            {
+                return;
             }
 
             // Must be read before SetBearerToken overwrites the token; an empty token means this
@@ -362,6 +374,7 @@ public class LogonService : IDisposable
     /// </summary>
     private async Task ResetLoginAsync()
     {
+        Interlocked.Increment(ref loginResets);
         await userHub.StopAsync();
 
         var loggedOut = User != null;
@@ -439,15 +452,28 @@ public class LogonService : IDisposable
             HandleException(ex);
         }
 
-        tmHubWatchkeeper.Change(TimeSpan.FromSeconds(1), Timeout.InfiniteTimeSpan);
+        // A service disposed meanwhile leaves its timer stopped.
+        try
+        {
+            tmHubWatchkeeper.Change(TimeSpan.FromSeconds(1), Timeout.InfiniteTimeSpan);
+        }
+        catch (ObjectDisposedException)
+        {
+        }
     }
 
     private async void TmTokenRefresh_DoWork(object state)
     {
         await LoginAsync();
         // Null-conditional because the first callback can run before the constructor has assigned
-        // the field.
-        tmTokenRefresh?.Change(TimeSpan.FromSeconds(1), Timeout.InfiniteTimeSpan);
+        // the field; a service disposed meanwhile leaves the timer stopped.
+        try
+        {
+            tmTokenRefresh?.Change(TimeSpan.FromSeconds(1), Timeout.InfiniteTimeSpan);
+        }
+        catch (ObjectDisposedException)
+        {
+        }
     }
 
     private async Task<LoginResult> AccessTokenRefreshAsync()
