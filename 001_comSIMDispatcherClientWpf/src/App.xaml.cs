@@ -174,6 +174,8 @@ public partial class App : Application
         catch (Exception ex)
         {
             Log.Fatal(ex, "Startup failed: {Message}", ex.Message);
+            // Without a window nothing would end the process.
+            Current.Shutdown();
         }
     }
 }

@@ -58,9 +58,9 @@ namespace com.SIMDispatcher.Client.Wpf.Extensions
                 }
             }
 
-            // Spaces before periods and commas are removed first, and then whitespace runs
-            // collapse, so an empty option leaves no double space.
-            return System.Text.RegularExpressions.Regex.Replace(str.Replace(" .", ".").Replace(" ,", ","), @"\s+", " ");
+            // Whitespace runs collapse first, and then spaces before periods and commas are
+            // removed, so an empty option leaves no double space and no space before them.
+            return System.Text.RegularExpressions.Regex.Replace(str, @"\s+", " ").Replace(" .", ".").Replace(" ,", ",");
         }
     }
 }

@@ -577,6 +577,11 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 						else
 						{
 							Operations.Insert(0, x);
+							// The operation this workplace just created is shown when it arrives.
+							if (x.Id == LastCreatedOperationId)
+							{
+								ShowOperation(x);
+							}
 						}
 					}
 					catch (Exception exc)
@@ -780,13 +785,12 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 				{
 					try
 					{
-						// The first unknown unit id ends the whole batch with return. Ids after it
-						// in the array are not updated.
+						// Unknown unit ids are skipped; the ids after them are still updated.
 						foreach (var unitId in unitIds)
 						{
 							if (Vehicles.All(y => y.Unit.Id != unitId))
 							{
-								return;
+								continue;
 							}
 							var vehicle = Vehicles.Single(y => y.Unit.Id == unitId);
 							vehicle.InSuggestion = inSuggestion;
@@ -1051,10 +1055,11 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 		}
 
 		// Sorting runs only on freshly downloaded content. Cached content is returned already
-		// sorted, because this method returns the sorted lists for caching.
+		// sorted, because this method returns the sorted lists for caching, in the game content
+		// too.
 		if (isCacheObsolete)
 		{
-			Statuspages = Statuspages.OrderBy(s => s.SortNumber).ThenBy(s => s.Name).ToList();
+			Statuspages = gameContent.Statuspages = Statuspages.OrderBy(s => s.SortNumber).ThenBy(s => s.Name).ToList();
 			foreach (var statuspage in Statuspages)
 			{
 				statuspage.Units = statuspage.DisplayOption switch
@@ -1070,7 +1075,7 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 			// value.
 			Locations = Locations.OrderBy(l => l.Address?.CommuneName).ThenBy(l => l.Address?.CityName).ThenBy(l => l.Address?.DistrictName).ThenBy(l => l.Address?.Street).ToList();
 
-			Keywords = Keywords.OrderBy(k => k.Name).ToList();
+			Keywords = gameContent.Keywords = Keywords.OrderBy(k => k.Name).ToList();
 		}
 
 		return (gameContent, Locations);
@@ -1217,20 +1222,19 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 					// are the ones removed. Example: with 55 items, indices 54..51 are removed.
 					for (var i = DispatchMessages.Count - 1; i > 50; i--)
 					{
-						DispatchMessages.Remove(DispatchMessages[i]);
+						DispatchMessages.RemoveAt(i);
 					}
 				}
 				if (Notifications.Count > 0)
 				{
-					// The loop stops at i > 0, so the entry at index 0 is never aged out. Entries
-					// count as older than 10 minutes by game time (Gametime), not wall-clock time.
-					// The loop walks backwards so that removals do not shift indices still to be
-					// visited.
-					for (var i = Notifications.Count - 1; i > 0; i--)
+					// Entries count as older than 10 minutes by game time (Gametime), not
+					// wall-clock time. The loop walks backwards so that removals do not shift
+					// indices still to be visited.
+					for (var i = Notifications.Count - 1; i >= 0; i--)
 					{
 						if ((Gametime - Notifications[i].CreatedOn).TotalMinutes >= 10)
 						{
-							Notifications.Remove(Notifications[i]);
+							Notifications.RemoveAt(i);
                         }
 					}
 				}
@@ -1249,23 +1253,22 @@ public class RealmService : ReactiveUI.ReactiveObject, IDisposable
 
 	private void TmClock_DoWork(System.Object state)
 	{
-		// This runs on a thread-pool timer and not on the UI dispatcher, so it reads and writes
-		// Gametime off the UI thread. Hub handlers, by contrast, marshal their writes through the
-		// dispatcher.
+		// This runs on a thread-pool timer, so it reads and writes Gametime through the UI
+		// dispatcher, as the hub handlers do.
 		if (Gamespeed != 0)
 		{
 			// Advances the game clock once per real second by a factor picked from the server's
 			// speed level: level 2 adds 8 s, 3 adds 16 s, 4 adds 32 s, 5 adds 64 s. Level 1 and
 			// any other non-zero value add 1 s. Speed 0 freezes the clock. Between "Push_Gametime"
 			// messages this is only a local estimate, and the next push overwrites it.
-			Gametime = Gamespeed switch
+			Application.Current.Dispatcher.BeginInvoke(() => Gametime = Gamespeed switch
 			{
 				2 => Gametime.AddSeconds(8),
 				3 => Gametime.AddSeconds(16),
 				4 => Gametime.AddSeconds(32),
 				5 => Gametime.AddSeconds(64),
 				_ => Gametime.AddSeconds(1),
-			};
+			});
 		}
 	}
 

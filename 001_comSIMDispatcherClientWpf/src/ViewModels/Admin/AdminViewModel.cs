@@ -1349,6 +1349,7 @@ public class AdminViewModel : BaseViewModel
         if (SelectedKeyword == null) return;
         // This edits the selected keyword in place. Adding it to changedKeywords is what gets the
         // change saved.
+        SelectedKeyword.RequiredEquipment ??= [];
         SelectedKeyword.RequiredEquipment.Remove(KeywordRemoveSelectedEquipment);
         if (!changedKeywords.Contains(SelectedKeyword))
             changedKeywords.Add(SelectedKeyword);
@@ -1546,6 +1547,7 @@ public class AdminViewModel : BaseViewModel
     private void UnitRemoveEquipment(object obj)
     {
         if (SelectedUnit == null) return;
+        SelectedUnit.Equipments ??= [];
         SelectedUnit.Equipments.Remove(UnitRemoveSelectedEquipment);
         if (!changedUnits.Contains(SelectedUnit))
             changedUnits.Add(SelectedUnit);

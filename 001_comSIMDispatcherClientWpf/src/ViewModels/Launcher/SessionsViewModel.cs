@@ -120,8 +120,9 @@ public class SessionsViewModel : BaseViewModel
                 Sessions.Remove(Sessions.FirstOrDefault(x => x.Id == (int)obj));
             }
         }
-        catch (ClientError)
+        catch (ClientError ex)
         {
+            Toast.Show(ex.Message, "Fehler", true);
         }
         catch (Exception ex)
         {

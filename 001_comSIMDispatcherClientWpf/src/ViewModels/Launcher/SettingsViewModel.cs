@@ -110,10 +110,10 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Launcher
         {
             try
             {
-                // The old entries are removed before the request, so a failed request leaves the
-                // list empty.
-                PersonalAccessTokens.Clear();
+                // The old entries are removed once the answer is in, so two refreshes under way
+                // do not both add theirs; a failed request leaves the list as it was.
                 List<PersonalAccessToken> data = await _logonService.Bridge.AccountPersonalAccessTokenGetAsync();
+                PersonalAccessTokens.Clear();
                 // Only tokens that are not revoked and are still valid relative to
                 // DateTimeOffset.Now are shown.
                 foreach (PersonalAccessToken personalAccessToken in data.Where(token => !token.IsRevoked && token.ValidUntil > DateTimeOffset.Now)) PersonalAccessTokens.Add(personalAccessToken);

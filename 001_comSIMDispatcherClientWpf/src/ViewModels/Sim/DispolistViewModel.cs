@@ -19,10 +19,7 @@ public class DispolistViewModel : BaseViewModel, IDisposable
     public DispolistViewModel(RealmService realmService)
     {
         RealmService = realmService;
-        RealmService.ConnectionStateChanged += delegate (object _, RealmService.ConnectionStateChangedEventArgs args)
-        {
-            ConnectionLost = args.IsDisconnected;
-        };
+        RealmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
         // OperationsView is assigned from outside; the filter is attached only once it is set, and
         // each new view gets its own handler.
         this.WhenAnyValue((DispolistViewModel x) => x.OperationsView).Subscribe(delegate
@@ -70,6 +67,7 @@ public class DispolistViewModel : BaseViewModel, IDisposable
 
     public void Dispose()
     {
+        RealmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
         OperationsView?.Dispose();
     }
 

@@ -50,10 +50,7 @@ public class MapViewModel : BaseViewModel, IDisposable
 
         this.realmService.ShowOnMapRequested += RealmService_ShowOnMapRequested;
         this.realmService.MapVehicleChanged += RealmService_MapVehicleChanged;
-        this.realmService.ConnectionStateChanged += (object sender, RealmService.ConnectionStateChangedEventArgs args) =>
-        {
-            ConnectionLost = args.IsDisconnected;
-        };
+        this.realmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
 
         // WhenAnyValue emits the current value on subscribe, so each of these causes an immediate
         // refresh during construction.
@@ -167,6 +164,7 @@ public class MapViewModel : BaseViewModel, IDisposable
         LastFilterSave();
         realmService.ShowOnMapRequested -= RealmService_ShowOnMapRequested;
         realmService.MapVehicleChanged -= RealmService_MapVehicleChanged;
+        realmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
         MapCenter = null;
     }
 

@@ -33,10 +33,7 @@ public class NotificationsViewModel : BaseViewModel, IDisposable
     {
         LogonService = logonService;
         this.realmService = realmService;
-        realmService.ConnectionStateChanged += delegate (object _, RealmService.ConnectionStateChangedEventArgs args)
-        {
-            ConnectionLost = args.IsDisconnected;
-        };
+        realmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
         // The filter is attached once the grid supplies a view; each new view gets its own
         // handler.
         this.WhenAnyValue((NotificationsViewModel x) => x.NotificationsView).Subscribe(delegate
@@ -101,6 +98,7 @@ public class NotificationsViewModel : BaseViewModel, IDisposable
 
     public void Dispose()
     {
+        realmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
         NotificationsView?.Dispose();
     }
 

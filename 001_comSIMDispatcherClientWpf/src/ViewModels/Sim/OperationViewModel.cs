@@ -983,7 +983,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 
                 // The new operation reaches Operations through the realm service, not from this
                 // call. The delay gives it time to arrive; if it has not arrived yet,
-                // ShowOperation gets null.
+                // ShowOperation gets null, and the realm service shows it when it arrives.
                 await Task.Delay(300);
                 RealmService.ShowOperation(RealmService.Operations.FirstOrDefault(x => x.Id == RealmService.LastCreatedOperationId));
             }

@@ -471,8 +471,9 @@ public class PhoneViewModel : BaseViewModel, IDisposable
                 }
             }
         }
-        catch (ClientError)
+        catch (ClientError ex)
         {
+            Toast.Show(ex.Message, "Fehler", true);
         }
         catch (Exception ex)
         {

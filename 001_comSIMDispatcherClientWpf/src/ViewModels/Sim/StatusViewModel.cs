@@ -26,10 +26,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 		{
 			LogonService = logonService;
 			this.realmService = realmService;
-			realmService.ConnectionStateChanged += delegate(object _, RealmService.ConnectionStateChangedEventArgs args)
-			{
-				ConnectionLost = args.IsDisconnected;
-			};
+			realmService.ConnectionStateChanged += RealmService_ConnectionStateChanged;
 			HotkeyCommand = new DelegateCommand<object>(realmService.HotkeyHandler, CanExecute);
 			// Boards are built once here from the realm's current pages and vehicles; later
 			// changes to them are not picked up.
@@ -162,6 +159,7 @@ namespace com.SIMDispatcher.Client.Wpf.ViewModels.Sim
 
 		public void Dispose()
 		{
+			realmService.ConnectionStateChanged -= RealmService_ConnectionStateChanged;
 			Statusmaps.Clear();
 		}
 	}
