@@ -163,6 +163,9 @@ public sealed class ServerFixture : IAsyncLifetime
             })
             .Build();
         await player.Hub.StartAsync();
+        // The server puts the connection into its session's group only after the handshake that
+        // StartAsync waits for; it answers a first call (here to no method) after that.
+        await Assert.ThrowsAsync<Microsoft.AspNetCore.SignalR.HubException>(() => player.Hub.InvokeAsync("Ready"));
     }
 
     /// <summary>A task that completes when set is called (or fails after the timeout).</summary>
