@@ -212,8 +212,9 @@ public class DateTimeExtensionsTests
     [Fact]
     public void CalculateSun_FarWestOrEastGivesTimesOnAnotherDay()
     {
-        // The times are on the clock the 8 and 20 hour bases imply (51N 10E), so New York's
-        // sunset falls early on the next day and Tokyo's sunrise late on the day before.
+        // The 8 and 20 hour bases give German clock times (summer time in June), so New York's
+        // sunset (about 02:30) falls on the next day and Tokyo's sunrise (about 21:25) on the day
+        // before.
         Assert.Equal(new DateTime(2024, 6, 22), new CalculateSun(40.7, -74, 2024, 6, 21).Sunset.Date);
         Assert.Equal(new DateTime(2024, 6, 20), new CalculateSun(35.7, 139.7, 2024, 6, 21).Sunrise.Date);
     }
