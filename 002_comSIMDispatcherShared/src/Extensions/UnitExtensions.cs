@@ -74,7 +74,7 @@ public static class UnitExtensions{
             if (dutyperiod == null) return null;
             var end = new DateTime(currentGametime.Year, currentGametime.Month, currentGametime.Day, dutyperiod.HourEnd,
                 dutyperiod.MinuteEnd, 0);
-            return dutyperiod.Day == currentGametime.DayOfWeek && dutyperiod.HourEnd <= dutyperiod.HourStart ? end.AddDays(1) : end;
+            return dutyperiod.Day == currentGametime.DayOfWeek && CrossesMidnight(dutyperiod) ? end.AddDays(1) : end;
         }
         catch
         {
@@ -104,7 +104,7 @@ public static class UnitExtensions{
             // yet current. A period that ends after midnight lasts to the end of today.
             if (dutyperiod.HourStart < gametime.Hour)
             {
-                if (dutyperiod.HourEnd > gametime.Hour || dutyperiod.HourEnd <= dutyperiod.HourStart)
+                if (dutyperiod.HourEnd > gametime.Hour || CrossesMidnight(dutyperiod))
                     return dutyperiod;
                 if (dutyperiod.HourEnd == gametime.Hour && dutyperiod.MinuteEnd > gametime.Minute)
                     return dutyperiod;
@@ -157,9 +157,7 @@ public static class UnitExtensions{
         // the next day should be also included
         foreach (var dutyperiod in unit.Dutyperiods)
         {
-            // An end at or before the start hour marks a period that crosses midnight, such as 20
-            // to 6 or an end of 24 normalized to 0.
-            if (dutyperiod.HourEnd <= dutyperiod.HourStart)
+            if (CrossesMidnight(dutyperiod))
             {
                 // Adds the previous day's overnight periods; the list can therefore hold periods
                 // from two days.
@@ -198,6 +196,15 @@ public static class UnitExtensions{
         }
 
         return dutyperiods;
+    }
+
+    /// <summary>
+    /// An end at or before the start hour marks a period that crosses midnight, such as 20 to 6 or
+    /// an end of 24 normalized to 0.
+    /// </summary>
+    private static bool CrossesMidnight(UnitDutyperiod dutyperiod)
+    {
+        return dutyperiod.HourEnd <= dutyperiod.HourStart;
     }
 
     /// <summary>
